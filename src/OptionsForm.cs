@@ -151,16 +151,16 @@ public sealed partial class OptionsForm : Form {
             }
         }
 
-        AppHost.ll.enabled = startupCheck.Checked;
-        AppHost.ll.showTitle = showTitleCheck.Checked;
-        AppHost.ll.animate = animateCheck.Checked;
-        AppHost.ll.sound = soundCheck.Checked;
-        AppHost.ll.topmost = topmostCheck.Checked;
-        AppHost.ll.shadow = shadowCheck.Checked;
+        AppHost.Manager.enabled = startupCheck.Checked;
+        AppHost.Manager.showTitle = showTitleCheck.Checked;
+        AppHost.Manager.animate = animateCheck.Checked;
+        AppHost.Manager.sound = soundCheck.Checked;
+        AppHost.Manager.topmost = topmostCheck.Checked;
+        AppHost.Manager.shadow = shadowCheck.Checked;
 
-        AppHost.ll.keys.nd(methodCombo.SelectedIndex);
+        AppHost.Manager.keys.SetMode(methodCombo.SelectedIndex);
         if (methodCombo.SelectedIndex == 5) {
-            AppHost.ll.keys.nd(shiftCheck.Checked, ctrlCheck.Checked, altCheck.Checked, shortcutKey);
+            AppHost.Manager.keys.Configure(ctrlCheck.Checked, shiftCheck.Checked, altCheck.Checked, shortcutKey);
         }
 
         // The startup shortcut file is created or deleted only when the checkbox was toggled
@@ -169,7 +169,7 @@ public sealed partial class OptionsForm : Form {
             string shortcutPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup) + @"\Amethyst.sc2mod.lnk";
 
             if (startupCheck.Checked) {
-                ShortcutWriter.mt(Assembly.GetEntryAssembly().Location, shortcutPath, "Mod Creator", string.Empty);
+                ShortcutWriter.CreateShortcut(Assembly.GetEntryAssembly().Location, shortcutPath, "Mod Creator", string.Empty);
             }
             else {
                 File.Delete(shortcutPath);
@@ -179,18 +179,18 @@ public sealed partial class OptionsForm : Form {
         // delay holds the default view: 0 for the hierarchy radio, 1 for the map radio.
         // OptionsForm_Load reads it back the same way.
         if (hierarchyDefaultRadio.Checked) {
-            AppHost.ll.delay = 0;
+            AppHost.Manager.delay = 0;
         }
         else if (mapDefaultRadio.Checked) {
-            AppHost.ll.delay = 1;
+            AppHost.Manager.delay = 1;
         }
 
-        AppHost.ll.Save("Config.spm");
+        AppHost.Manager.Save("Amethyst.cfg");
         return true;
     }
 
     /// <summary>
-    /// reloadOnClose stays true, so OptionsForm_FormClosed reloads Config.spm from disk and drops
+    /// reloadOnClose stays true, so OptionsForm_FormClosed reloads Amethyst.cfg from disk and drops
     /// any unsaved changes.
     /// </summary>
     void OnCloseClick(object sender, EventArgs e) {
@@ -199,28 +199,28 @@ public sealed partial class OptionsForm : Form {
     }
 
     void OptionsForm_Load(object sender, EventArgs e) {
-        startupCheck.Checked = AppHost.ll.enabled;
-        showTitleCheck.Checked = AppHost.ll.showTitle;
-        animateCheck.Checked = AppHost.ll.animate;
-        soundCheck.Checked = AppHost.ll.sound;
+        startupCheck.Checked = AppHost.Manager.enabled;
+        showTitleCheck.Checked = AppHost.Manager.showTitle;
+        animateCheck.Checked = AppHost.Manager.animate;
+        soundCheck.Checked = AppHost.Manager.sound;
 
-        shiftCheck.Checked = AppHost.ll.keys.mw;
-        ctrlCheck.Checked = AppHost.ll.keys.mx;
-        altCheck.Checked = AppHost.ll.keys.my;
-        topmostCheck.Checked = AppHost.ll.topmost;
-        shadowCheck.Checked = AppHost.ll.shadow;
+        shiftCheck.Checked = AppHost.Manager.keys.requiresShift;
+        ctrlCheck.Checked = AppHost.Manager.keys.requiresControl;
+        altCheck.Checked = AppHost.Manager.keys.requiresAlt;
+        topmostCheck.Checked = AppHost.Manager.topmost;
+        shadowCheck.Checked = AppHost.Manager.shadow;
 
         // loadingMethod stops OnMethodChanged from running while the stored method is restored.
         // UpdateMethodLayout is then called once, explicitly.
         loadingMethod = true;
-        methodCombo.SelectedIndex = AppHost.ll.keys.nb;
+        methodCombo.SelectedIndex = AppHost.Manager.keys.mode;
         loadingMethod = false;
 
         UpdateMethodLayout();
-        ShowShortcutKey(AppHost.ll.keys.mz);
+        ShowShortcutKey(AppHost.Manager.keys.key);
 
         // A delay other than 0 or 1 leaves both radios and the view tab as the designer set them.
-        switch (AppHost.ll.delay) {
+        switch (AppHost.Manager.delay) {
             case 0: {
                     hierarchyDefaultRadio.Checked = true;
                     viewTabs.SelectedIndex = 0;
@@ -234,7 +234,7 @@ public sealed partial class OptionsForm : Form {
                 }
         }
 
-        treeEditor.LoadDocument(host.lk, true);
+        treeEditor.LoadDocument(host.Controller, true);
         RebuildTree();
 
     }
@@ -264,7 +264,7 @@ public sealed partial class OptionsForm : Form {
 
         nodeImages.Images.Add(ImageResources.GetBitmap25());
 
-        AddChildNodes(host.lk.ou, root, ref imageIndex);
+        AddChildNodes(host.Controller.RootNode, root, ref imageIndex);
     }
 
     /// <summary>
@@ -320,7 +320,7 @@ public sealed partial class OptionsForm : Form {
                 node = node.Parent;
             }
 
-            treeEditor.LoadDocument(host.lk, true);
+            treeEditor.LoadDocument(host.Controller, true);
 
             List<int> path = new List<int>();
             if (node == null) {
@@ -354,7 +354,7 @@ public sealed partial class OptionsForm : Form {
     /// </summary>
     /// <param name="showAll">Whether or not to show all entries</param>
     public void ReloadPathView(bool showAll) {
-        treeEditor.LoadDocument(host.lk, showAll);
+        treeEditor.LoadDocument(host.Controller, showAll);
     }
 
     /// <summary>
@@ -675,7 +675,7 @@ public sealed partial class OptionsForm : Form {
                     ((TileNode)parent.Tag).Children[slot] = (TileNode)moved.Tag;
                 }
                 else {
-                    host.lk.ou.Children[slot] = (TileNode)moved.Tag;
+                    host.Controller.RootNode.Children[slot] = (TileNode)moved.Tag;
                 }
 
                 using (Icon icon = FileIconHelper.GetSmallFileIcon(((TileNode)moved.Tag).IconPath)) {
@@ -719,7 +719,7 @@ public sealed partial class OptionsForm : Form {
                         ((TileNode)parent.Tag).Children[slot] = (TileNode)swapped.Tag;
                     }
                     else {
-                        host.lk.ou.Children[slot] = (TileNode)swapped.Tag;
+                        host.Controller.RootNode.Children[slot] = (TileNode)swapped.Tag;
                     }
 
                     target.Expand();
@@ -765,7 +765,7 @@ public sealed partial class OptionsForm : Form {
                     slot++;
                 }
 
-                TileNode parentData = node.Parent.Tag != null ? (TileNode)node.Parent.Tag : host.lk.ou;
+                TileNode parentData = node.Parent.Tag != null ? (TileNode)node.Parent.Tag : host.Controller.RootNode;
                 node.Tag = new TileNode(new ImageForm(), parentData, (Corner)slot, 0);
                 // Only the first dropped path is used; the break at the end of the loop ignores
                 // the rest.
@@ -1029,7 +1029,7 @@ public sealed partial class OptionsForm : Form {
         TileNode parentData = (TileNode)node.Parent.Tag;
 
         if (parentData == null) {
-            parentData = host.lk.ou;
+            parentData = host.Controller.RootNode;
         }
 
         // The slot is cleared by data.Direction, not by tree index, which avoids the hidden-corner
@@ -1141,11 +1141,10 @@ public sealed partial class OptionsForm : Form {
 
         node.Text = data.DisplayName;
 
-        // The fixed "Edit" row is skipped. The "<NONE>" row goes through ParseKey like any other
-        // row.
+        // The fixed "Edit" row is skipped. Row 0, "<NONE>", stands for Keys.Return, the Keyword.
         foreach (ListViewItem item in keyList.Items) {
             if (item.Text != "Edit") {
-                ((TileNode)node.Tag).KeyMap[AppHost.ll.ParseKey(item.Text)] = item.SubItems[1].Text;
+                ((TileNode)node.Tag).KeyMap[item.Index == 0 ? Keys.Return : AppHost.Manager.ParseKey(item.Text)] = item.SubItems[1].Text;
             }
         }
 
@@ -1203,7 +1202,7 @@ public sealed partial class OptionsForm : Form {
             slot++;
         }
 
-        TileNode parentData = node.Parent.Tag != null ? (TileNode)node.Parent.Tag : host.lk.ou;
+        TileNode parentData = node.Parent.Tag != null ? (TileNode)node.Parent.Tag : host.Controller.RootNode;
         node.Tag = new TileNode(new ImageForm(), parentData, (Corner)slot, 0);
 
         TileNode data = (TileNode)node.Tag;
@@ -1241,7 +1240,7 @@ public sealed partial class OptionsForm : Form {
 
         foreach (ListViewItem item in keyList.Items) {
             if (item.Text != "Edit") {
-                ((TileNode)node.Tag).KeyMap[AppHost.ll.ParseKey(item.Text)] = item.SubItems[1].Text;
+                ((TileNode)node.Tag).KeyMap[item.Index == 0 ? Keys.Return : AppHost.Manager.ParseKey(item.Text)] = item.SubItems[1].Text;
             }
         }
 
@@ -1376,7 +1375,7 @@ public sealed partial class OptionsForm : Form {
     void OptionsForm_FormClosed(object sender, FormClosedEventArgs e) {
         // Reloading from disk throws away unsaved edits made in this window. If the reload fails,
         // the whole application closes.
-        if (reloadOnClose && !AppHost.ll.Load("Config.spm")) {
+        if (reloadOnClose && !AppHost.Manager.Load("Amethyst.cfg")) {
             host.Close();
         }
     }
@@ -1446,7 +1445,7 @@ public sealed partial class OptionsForm : Form {
 
         pathBox.Text = path;
 
-        if (AppHost.ll.showTitle && titleBox.Text == string.Empty) {
+        if (AppHost.Manager.showTitle && titleBox.Text == string.Empty) {
             if (File.Exists(path)) {
                 titleBox.Text = Path.GetFileNameWithoutExtension(path);
             }
@@ -1464,7 +1463,7 @@ public sealed partial class OptionsForm : Form {
 
         pathBox.Text = path;
 
-        if (AppHost.ll.showTitle && titleBox.Text == string.Empty) {
+        if (AppHost.Manager.showTitle && titleBox.Text == string.Empty) {
             if (File.Exists(path)) {
                 titleBox.Text = Path.GetFileNameWithoutExtension(path);
             }

@@ -144,7 +144,7 @@ public sealed class OptionsStore
         topmost = ReadBool(item, "setting_UseForceExeResources", true);
         shadow = ReadBool(item, "setting_UseAnimatedResults", true);
 
-        keys.read(item["setting_Theme"]);
+        keys.LoadFromXml(item["WindowsShortcutSettings"]);
         return true;
     }
 
@@ -381,7 +381,7 @@ public sealed class OptionsStore
         node_setting_UseAnimatedResults.InnerText = shadow.ToString();
         preferences_node.AppendChild(node_setting_UseAnimatedResults);
 
-        keys.write(document, preferences_node);
+        keys.SaveToXml(document, preferences_node);
 
         profile.AppendChild(preferences_node);
     }
@@ -432,7 +432,7 @@ public sealed class OptionsStore
         node_setting_UseAnimatedResults.InnerText = false.ToString();
         preferences_node.AppendChild(node_setting_UseAnimatedResults);
 
-        keys.write(document, preferences_node);
+        keys.SaveToXml(document, preferences_node);
 
         profile.AppendChild(preferences_node);
         profile.AppendChild(state_node);

@@ -1,0 +1,20 @@
+/// <summary>
+/// The root tile. It carries the program's icon and shows while a selection is open.
+/// </summary>
+public sealed class BlankForm : ImageForm
+{
+	public BlankForm()
+	{
+		this.Surface.hp(ImageResources.GetIcon().ToBitmap());
+	}
+
+	public void ShowOverlay()
+	{
+		this.Show();
+	}
+
+	public void HideOverlay()
+	{
+		this.Hide();
+	}
+}

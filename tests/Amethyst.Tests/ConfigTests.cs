@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+/// <summary>
+/// The config file: start with none or a broken one, load errors, and what the settings dialog
+/// saves coming back at the next load.
+/// </summary>
+public class ConfigTests
+{
+    public static string Config(string states) {
+        return "<Amethyst><Preferences>" +
+            "<setting_UseImePrompt>False</setting_UseImePrompt><setting_UseAlwaysActive>True</setting_UseAlwaysActive>" +
+            "<setting_UseAutoIdentify>True</setting_UseAutoIdentify><setting_Level>0</setting_Level>" +
+            "<setting_UseVisualCue>False</setting_UseVisualCue><setting_UseForceExeResources>True</setting_UseForceExeResources>" +
+            "<setting_UseAnimatedResults>False</setting_UseAnimatedResults>" +
+            "<WindowsShortcutSettings><Index>5</Index><RequireCtrl>True</RequireCtrl><RequireShift>False</RequireShift>" +
+            "<RequireAlt>True</RequireAlt><Key>K</Key></WindowsShortcutSettings>" +
+            "</Preferences><States>" + states + "</States></Amethyst>";
+    }
+
+    public static string State(int status, int effect, string location, string inner) {
+        return "<State status=\"" + status + "\" effect=\"" + effect + "\"><Location>" + location + "</Location>" + inner + "</State>";
+    }
+
+    [Fact]
+    public void StartWritesAndLoadsADefaultConfig() {
+        using (TestHost test = new TestHost(null))
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+            test.Host.Show();
+            Application.DoEvents();
+
+            Assert.True(File.Exists("Amethyst.cfg"));
+            Assert.Empty(boxes.Captions);
+            Assert.False(test.Host.IsDisposed);
+            Assert.Same(test.Host.Controller.RootNode, test.Host.Controller.ActiveNode);
+            test.Host.Close();
+        }
+    }
+
+    [Fact]
+    public void StartWithABadStatusShowsTheErrorAndEnds() {
+        using (TestHost test = new TestHost(Config(State(7, 0, "/bin/sh", ""))))
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+            test.Host.Show();
+            Application.DoEvents();
+
+            Assert.Equal(new string[] { Shortcuts.error_title + ": " + Shortcuts.configure_status_error, "配置信息载入失败: 配置信息载入失败，请检查配置信息" }, boxes.Captions);
+            Assert.True(test.Host.IsDisposed);
+        }
+    }
+
+    [Theory]
+    [InlineData("<State status=\"x\" effect=\"0\"><Location>/bin/sh</Location></State>", Shortcuts.configure_status_error)]
+    [InlineData("<State status=\"-1\" effect=\"0\"><Location>/bin/sh</Location></State>", Shortcuts.configure_status_error)]
+    [InlineData("<State status=\"0\" effect=\"x\"><Location>/bin/sh</Location></State>", Shortcuts.configure_effect_error)]
+    [InlineData("<State status=\"0\" effect=\"9\"><Location>/bin/sh</Location></State>", Shortcuts.configure_effect_error)]
+    [InlineData("<State status=\"0\" effect=\"0\"><Location> </Location></State>", Shortcuts.configure_location_error)]
+    [InlineData("<State status=\"0\" effect=\"0\"><Location>/bin/sh</Location><State status=\"1\" effect=\"0\" /></State>", Shortcuts.configure_location_error)]
+    [InlineData("<State effect=\"0\"><Location>/bin/sh</Location></State>", Shortcuts.configure_parse_error)]
+    public void LoadErrorsShowTheirMessage(string states, string message) {
+        using (TestHost test = new TestHost(Config(states)))
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+            Assert.False(test.Load());
+            Assert.Equal(new string[] { Shortcuts.error_title + ": " + message }, boxes.Captions);
+        }
+    }
+
+    [Fact]
+    public void SettingsSavedInTheDialogLoadAtTheNextStart() {
+        using (TestHost test = new TestHost(null))
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+            string tool = test.MakeFile("tool.sh");
+            string game = test.MakeFile("game.sh");
+            File.WriteAllText("Amethyst.cfg", Config(State(0, 2, tool, "<Shortcut>Tools</Shortcut><Keyword>-k</Keyword><Argument key=\"65\">-a</Argument>" +
+                State(1, 5, game, ""))));
+            Assert.True(test.Load());
+
+            using (OptionsForm form = new OptionsForm(test.Host)) {
+                form.Show();
+                ((ComboBox)TestHost.Get(form, "methodCombo")).SelectedIndex = 5;
+                ((CheckBox)TestHost.Get(form, "ctrlCheck")).Checked = true;
+                ((CheckBox)TestHost.Get(form, "shiftCheck")).Checked = true;
+                ((CheckBox)TestHost.Get(form, "altCheck")).Checked = false;
+                TestHost.Call(form, "ShowShortcutKey", Keys.J);
+                Assert.True((bool)TestHost.Call(form, "SaveOptions"));
+                form.Close();
+            }
+            Assert.Empty(boxes.Captions);
+
+            OptionsStore store = new OptionsStore(new TileController(test.Host, new PopupTip()), test.Host);
+            AppHost.Manager = store;
+            Assert.True(store.Load("Amethyst.cfg"));
+            Assert.Empty(boxes.Captions);
+
+            KeyMap keys = store.keys;
+            Assert.Equal(new object[] { 5, true, true, false, Keys.J }, new object[] { keys.mode, keys.requiresControl, keys.requiresShift, keys.requiresAlt, keys.key });
+            Assert.True(keys.MatchesChord(Pressed(Keys.LControlKey, Keys.RShiftKey, Keys.J)));
+            Assert.False(keys.MatchesChord(Pressed(Keys.LControlKey, Keys.J)));
+            Assert.Equal(3, keys.GetRequiredKeyCount());
+
+            TileNode tools = RootOf(store).Children[0];
+            Assert.Equal(new object[] { "Tools", tool, Corner.Top, 2, "-k", "-a" }, new object[] { tools.DisplayName, tools.IconPath, tools.Direction, tools.GetSlot(), tools.KeyMap[Keys.Return], tools.KeyMap[Keys.A] });
+            TileNode games = tools.Children[1];
+            Assert.Equal(new object[] { "game", game, Corner.Left, 5, tools }, new object[] { games.DisplayName, games.IconPath, games.Direction, games.GetSlot(), games.Parent });
+        }
+    }
+
+    /// <summary>
+    /// Add on an empty slot makes the tile with its title, colour and key rows; row 0 is the
+    /// Keyword (Keys.Return).
+    /// </summary>
+    [Fact]
+    public void AddOnAnEmptySlotStoresTitleColourAndKeys() {
+        using (TestHost test = new TestHost(null))
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+            Assert.True(test.Load());
+            string path = test.MakeFile("editor.sh");
+            using (OptionsForm form = new OptionsForm(test.Host)) {
+                form.Show();
+                TreeView tree = (TreeView)TestHost.Get(form, "nodeTree");
+                tree.SelectedNode = tree.Nodes[0].Nodes[3];
+                ((TextBox)TestHost.Get(form, "pathBox")).Text = path;
+                ((TextBox)TestHost.Get(form, "titleBox")).Text = "Editor";
+                ((ComboBox)TestHost.Get(form, "colorCombo")).SelectedIndex = 4;
+                form.SetFirstKeyValue("--new");
+                form.AddKeyItem(Keys.B, "--blank");
+                TestHost.Call(form, "OnAddClick", null, System.EventArgs.Empty);
+            }
+            Assert.Empty(boxes.Captions);
+
+            TileNode editor = test.Host.Controller.RootNode.Children[3];
+            Assert.Equal(new object[] { "Editor", path, Corner.Right, 4 }, new object[] { editor.DisplayName, editor.IconPath, editor.Direction, editor.GetSlot() });
+            Assert.Equal(new Dictionary<Keys, string> { { Keys.Return, "--new" }, { Keys.B, "--blank" } }, editor.KeyMap);
+        }
+    }
+
+    public static Dictionary<Keys, bool> Pressed(params Keys[] keys) {
+        Dictionary<Keys, bool> pressed = new Dictionary<Keys, bool>();
+        foreach (Keys key in keys) {
+            pressed[key] = true;
+        }
+        return pressed;
+    }
+
+    static TileNode RootOf(OptionsStore store) {
+        return ((TileController)TestHost.Get(store, "m_status")).RootNode;
+    }
+}

@@ -167,8 +167,8 @@ public sealed class AppHost : Form
 					// Keys.A gives "A". Digits are then dropped by IsLetter.
 					if (keyName.Length == 1 && char.IsLetter(keyName[0]))
 					{
-						handled = this.EndSelection();
 						this.Launch(true, key);
+						handled = this.EndSelection();
 					}
 				}
 			}

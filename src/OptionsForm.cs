@@ -235,6 +235,9 @@ public sealed partial class OptionsForm : Form {
         }
 
         treeEditor.LoadDocument(host.Controller, true);
+        // Mono copies an image into an ImageList only once the list has a handle, and
+        // AddChildNodes disposes each bitmap right after adding it.
+        IntPtr imageListHandle = nodeImages.Handle;
         RebuildTree();
 
     }

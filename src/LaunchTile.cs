@@ -259,11 +259,6 @@ public sealed class LaunchTile
 	/// </summary>
 	public void AssignIcon(string path)
 	{
-		if (Node == null)
-		{
-			PopulateChildren(path);
-			return;
-		}
 		Node.DisplayName = DisplayNameFor(path);
 		Node.SetIcon(path);
 		LoadIcon(path);
@@ -275,16 +270,6 @@ public sealed class LaunchTile
 	/// </summary>
 	public void PopulateChildren(string path)
 	{
-		if (Parent == null || Parent.Node == null)
-		{
-			return;
-		}
-		if (Node != null)
-		{
-			AssignIcon(path);
-			return;
-		}
-		
 		TileNode node = new TileNode(new ImageForm(), Parent.Node, (Corner)Slot, 0);
 		node.DisplayName = DisplayNameFor(path);
 		node.SetIcon(path);
@@ -295,7 +280,7 @@ public sealed class LaunchTile
 		int facing = (int)OptionsStore.corners[Slot];
 		for (int i = 0; i < 4; i++)
 		{
-			if (i == facing || Children[i] != null)
+			if (i == facing)
 			{
 				continue;
 			}
@@ -334,22 +319,14 @@ public sealed class LaunchTile
 		{
 			return false;
 		}
-		if (e == null || e.Data == null || !e.Data.GetDataPresent(DataFormats.FileDrop))
+		if (!e.Data.GetDataPresent(DataFormats.FileDrop))
 		{
 			return false;
 		}
-		string[] paths = e.Data.GetData(DataFormats.FileDrop) as string[];
-		if (paths == null || paths.Length == 0 || string.IsNullOrEmpty(paths[0]))
-		{
-			return false;
-		}
+		string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
 		
 		if (Node == null)
 		{
-			if (Parent.Node == null)
-			{
-				return false;
-			}
 			PopulateChildren(paths[0]);
 		}
 		else
@@ -362,19 +339,10 @@ public sealed class LaunchTile
 	/// <summary>
 	/// Swaps the contents (Node and Icon) of two filled tiles; the tiles themselves keep their
 	/// places, parents, slots and child tiles. Both TileNodes are then relinked from the tiles, so
-	/// a swap with a descendant comes out right too. The root and empty slots are never swapped.
+	/// a swap with a descendant comes out right too.
 	/// </summary>
 	public void SwapWith(LaunchTile other)
 	{
-		if (other == null || other == this)
-		{
-			return;
-		}
-		if (Parent == null || other.Parent == null || Node == null || other.Node == null)
-		{
-			return;
-		}
-		
 		TileNode node = Node;
 		Node = other.Node;
 		other.Node = node;
@@ -393,14 +361,7 @@ public sealed class LaunchTile
 	/// </summary>
 	public void Release()
 	{
-		if (Parent == null)
-		{
-			return;
-		}
-		if (Parent.Node != null)
-		{
-			Parent.Node.Children[Slot] = null;
-		}
+		Parent.Node.Children[Slot] = null;
 		Node = null;
 		Icon = null;
 		IsHighlighted = false;
@@ -418,10 +379,7 @@ public sealed class LaunchTile
 	{
 		Node.Direction = (Corner)Slot;
 		Node.Parent = Parent.Node;
-		if (Parent.Node != null)
-		{
-			Parent.Node.Children[Slot] = Node;
-		}
+		Parent.Node.Children[Slot] = Node;
 		for (int i = 0; i < 4; i++)
 		{
 			TileNode childNode = Children[i] != null ? Children[i].Node : null;

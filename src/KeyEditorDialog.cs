@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// On OK the result goes to the owning OptionsForm, so Owner must be set before ShowDialog.
 /// </summary>
 public sealed class KeyEditorDialog : Form {
-    string[] usedKeys = new string[0];
+    string[] usedKeys;
     // The key name of the row being edited, or null when adding a key or editing row 0.
     string editedKey = null;
     bool editingFirstRow = false;
@@ -21,8 +21,6 @@ public sealed class KeyEditorDialog : Form {
     /// AppHost launches only on letter keys, so the list offers A to Z.
     /// </summary>
     void FillKeyList() {
-        keyCombo.Items.Clear();
-
         for (Keys key = Keys.A; key <= Keys.Z; key++) {
             keyCombo.Items.Add(key);
         }
@@ -34,15 +32,8 @@ public sealed class KeyEditorDialog : Form {
     /// </summary>
     /// <param name="usedKeys">The names of the keys already mapped, such as "A".</param>
     public void he(string[] usedKeys) {
-        this.usedKeys = usedKeys != null ? usedKeys : new string[0];
-        editedKey = null;
-        editingFirstRow = false;
-
+        this.usedKeys = usedKeys;
         Text = "Add Key";
-        FillKeyList();
-        keyCombo.Enabled = true;
-        keyCombo.SelectedIndex = -1;
-        valueBox.Text = string.Empty;
         ActiveControl = keyCombo;
     }
 
@@ -52,7 +43,6 @@ public sealed class KeyEditorDialog : Form {
     /// </summary>
     /// <param name="value">The current value of row 0.</param>
     public void he(string value) {
-        editedKey = null;
         editingFirstRow = true;
 
         Text = "Edit Key";
@@ -72,19 +62,9 @@ public sealed class KeyEditorDialog : Form {
     /// <param name="value">The current value of that key.</param>
     public void he(string key, string value) {
         editedKey = key;
-        editingFirstRow = false;
 
         Text = "Edit Key";
-        FillKeyList();
-        keyCombo.Enabled = true;
         keyCombo.SelectedIndex = FindKeyIndex(key);
-
-        // A key loaded from the settings may not be a letter. It is added to the list so the row
-        // can keep it.
-        if (keyCombo.SelectedIndex == -1 && key != null && Enum.IsDefined(typeof(Keys), key)) {
-            keyCombo.SelectedIndex = keyCombo.Items.Add((Keys)Enum.Parse(typeof(Keys), key));
-        }
-
         valueBox.Text = value;
         ActiveControl = valueBox;
     }
@@ -138,17 +118,6 @@ public sealed class KeyEditorDialog : Form {
         }
 
         DialogResult = DialogResult.OK;
-        // A modal dialog closes when DialogResult is set. One shown with Show does not.
-        if (!Modal) {
-            Close();
-        }
-    }
-
-    void OnCancelClick(object sender, EventArgs e) {
-        // The button's DialogResult closes a modal dialog. One shown with Show does not.
-        if (!Modal) {
-            Close();
-        }
     }
 
     void InitializeComponent() {
@@ -214,7 +183,6 @@ public sealed class KeyEditorDialog : Form {
         this.cancelButton.TabIndex = 5;
         this.cancelButton.Text = "Cancel";
         this.cancelButton.UseVisualStyleBackColor = true;
-        this.cancelButton.Click += new System.EventHandler(this.OnCancelClick);
         // 
         // KeyEditorDialog
         // 

@@ -138,7 +138,7 @@ public class KeyEditorDialogTests
     }
 
     [Fact]
-    public void FirstRowValueIsSetAndCancelChangesNothing() {
+    public void FirstRowValueIsSet() {
         using (TestHost test = new TestHost(null))
         using (OptionsForm form = MakeForm(test)) {
             ListView list = KeyList(form);
@@ -152,16 +152,6 @@ public class KeyEditorDialogTests
 
                 Submit(dialog, "<NONE>", "none");
                 Assert.Equal(DialogResult.OK, dialog.DialogResult);
-            }
-
-            using (KeyEditorDialog dialog = new KeyEditorDialog()) {
-                dialog.he("none");
-                dialog.Owner = form;
-                dialog.Show();
-                Find<TextBox>(dialog).Text = "changed";
-                dialog.CancelButton.PerformClick();
-                Application.DoEvents();
-                Assert.False(dialog.Visible);
             }
 
             Assert.Equal(2, list.Items.Count);

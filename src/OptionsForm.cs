@@ -1145,6 +1145,8 @@ public sealed partial class OptionsForm : Form {
         node.Text = data.DisplayName;
 
         // The fixed "Edit" row is skipped. Row 0, "<NONE>", stands for Keys.Return, the Keyword.
+        // The rows replace the old map, so a deleted row is gone.
+        data.KeyMap.Clear();
         foreach (ListViewItem item in keyList.Items) {
             if (item.Text != "Edit") {
                 ((TileNode)node.Tag).KeyMap[item.Index == 0 ? Keys.Return : AppHost.Manager.ParseKey(item.Text)] = item.SubItems[1].Text;

@@ -723,6 +723,22 @@ public sealed class TreeEditor : PictureBox
 	}
 	
 	
+	/// <summary>
+	/// The arrow keys walk the map, so they come to OnKeyDown instead of moving the focus.
+	/// </summary>
+	protected override bool IsInputKey(Keys keyData)
+	{
+		switch (keyData)
+		{
+		case Keys.Left:
+		case Keys.Up:
+		case Keys.Right:
+		case Keys.Down:
+			return true;
+		}
+		return base.IsInputKey(keyData);
+	}
+	
 	int Draw1ToLeft(LaunchTile one, LaunchTile two)
 	{
 		return one.GetDisplayState() - two.GetDisplayState();
@@ -1530,6 +1546,7 @@ public sealed class TreeEditor : PictureBox
 			ResetTreeExtensions();
 			BringTreeUpToDrawnTop();
 			ArrowsOut(updateMe);
+			Invalidate();
 		}
 	}
 	

@@ -127,12 +127,18 @@ public class ConfigTests
                 form.SetFirstKeyValue("--new");
                 form.AddKeyItem(Keys.B, "--blank");
                 TestHost.Call(form, "OnAddClick", null, System.EventArgs.Empty);
+
+                TileNode editor = test.Host.Controller.RootNode.Children[3];
+                Assert.Equal(new object[] { "Editor", path, Corner.Right, 4 }, new object[] { editor.DisplayName, editor.IconPath, editor.Direction, editor.GetSlot() });
+                Assert.Equal(new Dictionary<Keys, string> { { Keys.Return, "--new" }, { Keys.B, "--blank" } }, editor.KeyMap);
+
+                // Add again on the filled tile after deleting the B row: the map loses B.
+                ListView keys = (ListView)TestHost.Get(form, "keyList");
+                keys.Items.RemoveAt(1);
+                TestHost.Call(form, "OnAddClick", null, System.EventArgs.Empty);
+                Assert.Equal(new Dictionary<Keys, string> { { Keys.Return, "--new" } }, editor.KeyMap);
             }
             Assert.Empty(boxes.Captions);
-
-            TileNode editor = test.Host.Controller.RootNode.Children[3];
-            Assert.Equal(new object[] { "Editor", path, Corner.Right, 4 }, new object[] { editor.DisplayName, editor.IconPath, editor.Direction, editor.GetSlot() });
-            Assert.Equal(new Dictionary<Keys, string> { { Keys.Return, "--new" }, { Keys.B, "--blank" } }, editor.KeyMap);
         }
     }
 

@@ -64,19 +64,9 @@ public sealed class KeyEditorDialog : Form {
         editedKey = key;
 
         Text = "Edit Key";
-        keyCombo.SelectedIndex = FindKeyIndex(key);
+        keyCombo.SelectedIndex = keyCombo.FindStringExact(key);
         valueBox.Text = value;
         ActiveControl = valueBox;
-    }
-
-    int FindKeyIndex(string key) {
-        for (int i = 0; i < keyCombo.Items.Count; i++) {
-            if (keyCombo.Items[i].ToString() == key) {
-                return i;
-            }
-        }
-
-        return -1;
     }
 
     bool IsKeyUsed(string key) {

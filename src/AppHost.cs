@@ -179,6 +179,7 @@ public sealed class AppHost : Form
 	{
 		this.m_editor.Close();
 		this.m_editor.Dispose();
+		this.mainTrayIcon.Dispose();
 		this.hook.Uninstall();
 	}
 

@@ -319,7 +319,7 @@ public sealed partial class OptionsForm : Form {
             }
 
             // A placeholder carries no TileNode, so the path is taken from its parent instead.
-            if (node.Tag == null) {
+            if (node.Tag == null && node.Parent != null) {
                 node = node.Parent;
             }
 
@@ -573,9 +573,9 @@ public sealed partial class OptionsForm : Form {
         int opposite = (int)OptionsStore.corners[direction];
 
         foreach (TreeNode child in node.Nodes) {
-            // The child's corner is read from ImageIndex, following the placeholder rule that an
-            // empty child's image index is its slot.
-            switch ((Corner)child.ImageIndex) {
+            // A filled child's corner is its TileNode's Direction; an empty child's image index is
+            // its slot.
+            switch (child.Tag != null ? ((TileNode)child.Tag).Direction : (Corner)child.ImageIndex) {
                 case Corner.Top: {
                         freeSlots &= ~ModifierFlags.Shift;
                         break;
@@ -629,11 +629,20 @@ public sealed partial class OptionsForm : Form {
         }
 
         foreach (TreeNode child in node.Nodes) {
-            if (child.ImageIndex == opposite) {
-                if (child.Tag != null) {
-                    ((TileNode)child.Tag).Direction = (Corner)freeSlot;
+            if (child.Tag != null && (int)((TileNode)child.Tag).Direction == opposite) {
+                ((TileNode)node.Tag).Children[opposite] = null;
+                ((TileNode)node.Tag).Children[freeSlot] = (TileNode)child.Tag;
+                ((TileNode)child.Tag).Direction = (Corner)freeSlot;
+
+                using (Icon icon = FileIconHelper.GetSmallFileIcon(((TileNode)child.Tag).IconPath)) {
+                    using (Bitmap bitmap = DrawDirectionArrow(icon.ToBitmap(), (Corner)freeSlot)) {
+                        nodeImages.Images[child.ImageIndex] = bitmap;
+                    }
                 }
 
+                FixChildDirections(child);
+            }
+            else if (child.Tag == null && child.ImageIndex == opposite) {
                 child.ImageIndex = freeSlot;
                 child.SelectedImageIndex = freeSlot;
 
@@ -1024,8 +1033,8 @@ public sealed partial class OptionsForm : Form {
         }
 
         TreeNode node = nodeTree.SelectedNode;
-        // The selection moves to the parent before the node is emptied, so selection no longer
-        // rests on a node that is about to change.
+        // The selection moves to the parent while the node is emptied, so selection does not rest
+        // on a node that is changing; it comes back once the node is a placeholder.
         nodeTree.SelectedNode = node.Parent;
 
         TileNode data = (TileNode)node.Tag;
@@ -1047,6 +1056,7 @@ public sealed partial class OptionsForm : Form {
         node.SelectedImageIndex = node.ImageIndex;
 
         node.Text = "<EMPTY>";
+        nodeTree.SelectedNode = node;
 
         ShowNodeDetails(node);
         return true;
@@ -1155,7 +1165,10 @@ public sealed partial class OptionsForm : Form {
 
         data.SetSlot(colorCombo.SelectedIndex);
 
-        treeEditor.UpdateSelectedItem(title, path);
+        // Only in map view is the map's selection the tile edited here.
+        if (viewTabs.SelectedIndex == 1) {
+            treeEditor.UpdateSelectedItem(title, path);
+        }
     }
 
     void OnAddFileClick(object sender, EventArgs e) {
@@ -1381,7 +1394,7 @@ public sealed partial class OptionsForm : Form {
         // Reloading from disk throws away unsaved edits made in this window. If the reload fails,
         // the whole application closes.
         if (reloadOnClose && !AppHost.Manager.Load("Amethyst.cfg")) {
-            host.Close();
+            host.BeginInvoke(new MethodInvoker(host.Close));
         }
     }
 
@@ -1422,7 +1435,7 @@ public sealed partial class OptionsForm : Form {
         // down.
         reloadOnClose = false;
         Close();
-        host.Close();
+        host.BeginInvoke(new MethodInvoker(host.Close));
     }
 
     void OnAddDirectoryClick(object sender, EventArgs e) {

@@ -182,8 +182,8 @@ public sealed class OptionsStore
             return false;
         }
 
-        // The effect is 0 to 8, one more than the eight colour slots.
-        if (y < 0 || 8 < y)
+        // The effect is 0 to 7, one for each of the eight colour slots.
+        if (y < 0 || 7 < y)
         {
             MessageBox.Show(Shortcuts.configure_effect_error, Shortcuts.error_title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             return false;

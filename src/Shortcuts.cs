@@ -7,7 +7,7 @@ public static class Shortcuts
 
 	public const string configure_status_error = "配置文件中 status 的值无效，应为 0 到 3 的数字";
 
-	public const string configure_effect_error = "配置文件中 effect 的值无效，应为 0 到 8 的数字";
+	public const string configure_effect_error = "配置文件中 effect 的值无效，应为 0 到 7 的数字";
 
 	public const string configure_location_error = "配置文件中 Location 不能为空";
 

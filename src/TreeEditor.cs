@@ -1296,7 +1296,7 @@ public sealed class TreeEditor : PictureBox
 		{
 			x = _worldCentre.X + node.Left;
 			y = _worldCentre.Y + node.Top;
-			if (x < where.X && where.X < x + 46 && y < where.Y && where.Y < y + 46)
+			if (node.IsVisible() && x < where.X && where.X < x + 46 && y < where.Y && where.Y < y + 46)
 			{
 				foundClickedNode = node;
 				break;

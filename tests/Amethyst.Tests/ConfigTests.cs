@@ -55,7 +55,7 @@ public class ConfigTests
     [InlineData("<State status=\"x\" effect=\"0\"><Location>/bin/sh</Location></State>", Shortcuts.configure_status_error)]
     [InlineData("<State status=\"-1\" effect=\"0\"><Location>/bin/sh</Location></State>", Shortcuts.configure_status_error)]
     [InlineData("<State status=\"0\" effect=\"x\"><Location>/bin/sh</Location></State>", Shortcuts.configure_effect_error)]
-    [InlineData("<State status=\"0\" effect=\"9\"><Location>/bin/sh</Location></State>", Shortcuts.configure_effect_error)]
+    [InlineData("<State status=\"0\" effect=\"8\"><Location>/bin/sh</Location></State>", Shortcuts.configure_effect_error)]
     [InlineData("<State status=\"0\" effect=\"0\"><Location> </Location></State>", Shortcuts.configure_location_error)]
     [InlineData("<State status=\"0\" effect=\"0\"><Location>/bin/sh</Location><State status=\"1\" effect=\"0\" /></State>", Shortcuts.configure_location_error)]
     [InlineData("<State effect=\"0\"><Location>/bin/sh</Location></State>", Shortcuts.configure_parse_error)]
@@ -137,6 +137,65 @@ public class ConfigTests
                 keys.Items.RemoveAt(1);
                 TestHost.Call(form, "OnAddClick", null, System.EventArgs.Empty);
                 Assert.Equal(new Dictionary<Keys, string> { { Keys.Return, "--new" } }, editor.KeyMap);
+            }
+            Assert.Empty(boxes.Captions);
+        }
+    }
+
+    /// <summary>
+    /// Add on a filled tile in the hierarchy edits that tile, also after the map view had another
+    /// tile selected.
+    /// </summary>
+    [Fact]
+    public void AddOnAFilledTileEditsThatTileAfterAMapVisit() {
+        using (TestHost test = new TestHost(null))
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+            string tool = test.MakeFile("tool.sh");
+            string game = test.MakeFile("game.sh");
+            File.WriteAllText("Amethyst.cfg", Config(State(0, 2, tool, "<Shortcut>Tools</Shortcut>") + State(1, 3, game, "<Shortcut>Games</Shortcut>")));
+            Assert.True(test.Load());
+            using (OptionsForm form = new OptionsForm(test.Host)) {
+                form.Show();
+                TreeView tree = (TreeView)TestHost.Get(form, "nodeTree");
+                TabControl tabs = (TabControl)TestHost.Get(form, "viewTabs");
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                tabs.SelectedIndex = 1;
+                tabs.SelectedIndex = 0;
+                tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                ((TextBox)TestHost.Get(form, "titleBox")).Text = "Play";
+                TestHost.Call(form, "OnAddClick", null, System.EventArgs.Empty);
+
+                TileNode[] tiles = test.Host.Controller.RootNode.Children;
+                Assert.Equal(new object[] { "Tools", tool, "Play", game }, new object[] { tiles[0].DisplayName, tiles[0].IconPath, tiles[1].DisplayName, tiles[1].IconPath });
+            }
+            Assert.Empty(boxes.Captions);
+        }
+    }
+
+    /// <summary>
+    /// Dragging a tile to another slot in the hierarchy moves its child off the corner that now
+    /// faces the parent, onto the free one.
+    /// </summary>
+    [Fact]
+    public void DraggingATileMovesItsChildOffTheFacingCorner() {
+        using (TestHost test = new TestHost(null))
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+            string tool = test.MakeFile("tool.sh");
+            string game = test.MakeFile("game.sh");
+            File.WriteAllText("Amethyst.cfg", Config(State(0, 0, tool, State(1, 0, game, ""))));
+            Assert.True(test.Load());
+            TileNode tools = test.Host.Controller.RootNode.Children[0];
+            TileNode games = tools.Children[1];
+            using (OptionsForm form = new OptionsForm(test.Host)) {
+                form.Show();
+                TreeView tree = (TreeView)TestHost.Get(form, "nodeTree");
+                tree.ExpandAll();
+                TreeNode target = tree.Nodes[0].Nodes[3];
+                System.Drawing.Point at = tree.PointToScreen(new System.Drawing.Point(target.Bounds.X + 2, target.Bounds.Y + 2));
+                TestHost.Call(form, "GraphDragDrop", tree, new DragEventArgs(new DataObject(tree.Nodes[0].Nodes[0]), 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
+
+                Assert.Equal(new object[] { null, tools, Corner.Right }, new object[] { test.Host.Controller.RootNode.Children[0], test.Host.Controller.RootNode.Children[3], tools.Direction });
+                Assert.Equal(new object[] { null, games, Corner.Bottom }, new object[] { tools.Children[1], tools.Children[2], games.Direction });
             }
             Assert.Empty(boxes.Captions);
         }

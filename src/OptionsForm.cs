@@ -629,22 +629,22 @@ public sealed partial class OptionsForm : Form {
         }
 
         foreach (TreeNode child in node.Nodes) {
-            if (child.Tag != null && (int)((TileNode)child.Tag).Direction == opposite) {
-                ((TileNode)node.Tag).Children[opposite] = null;
-                ((TileNode)node.Tag).Children[freeSlot] = (TileNode)child.Tag;
-                ((TileNode)child.Tag).Direction = (Corner)freeSlot;
+            if ((child.Tag != null ? (int)((TileNode)child.Tag).Direction : child.ImageIndex) == opposite) {
+                if (child.Tag != null) {
+                    ((TileNode)node.Tag).Children[opposite] = null;
+                    ((TileNode)node.Tag).Children[freeSlot] = (TileNode)child.Tag;
+                    ((TileNode)child.Tag).Direction = (Corner)freeSlot;
 
-                using (Icon icon = FileIconHelper.GetSmallFileIcon(((TileNode)child.Tag).IconPath)) {
-                    using (Bitmap bitmap = DrawDirectionArrow(icon.ToBitmap(), (Corner)freeSlot)) {
-                        nodeImages.Images[child.ImageIndex] = bitmap;
+                    using (Icon icon = FileIconHelper.GetSmallFileIcon(((TileNode)child.Tag).IconPath)) {
+                        using (Bitmap bitmap = DrawDirectionArrow(icon.ToBitmap(), ((TileNode)child.Tag).Direction)) {
+                            nodeImages.Images[child.ImageIndex] = bitmap;
+                        }
                     }
                 }
-
-                FixChildDirections(child);
-            }
-            else if (child.Tag == null && child.ImageIndex == opposite) {
-                child.ImageIndex = freeSlot;
-                child.SelectedImageIndex = freeSlot;
+                else {
+                    child.ImageIndex = freeSlot;
+                    child.SelectedImageIndex = freeSlot;
+                }
 
                 FixChildDirections(child);
             }

@@ -335,18 +335,26 @@ public sealed class AppHost : Form
 	{
 		Keys keys = (Keys)state;
 		// With no letter, or a letter that has no entry in KeyMap, the program starts without
-		// arguments.
-		if (keys == Keys.None)
+		// arguments. A program that cannot be started is reported instead of ending this thread,
+		// and with it the application.
+		try
 		{
+			if (keys == Keys.None)
+			{
+				Process.Start(this.launchNode.IconPath);
+				return;
+			}
+			if (this.launchNode.KeyMap.ContainsKey(keys))
+			{
+				Process.Start(this.launchNode.IconPath, this.launchNode.KeyMap[keys]);
+				return;
+			}
 			Process.Start(this.launchNode.IconPath);
-			return;
 		}
-		if (this.launchNode.KeyMap.ContainsKey(keys))
+		catch (Exception ex)
 		{
-			Process.Start(this.launchNode.IconPath, this.launchNode.KeyMap[keys]);
-			return;
+			MessageBox.Show(this.launchNode.IconPath + "\n" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 		}
-		Process.Start(this.launchNode.IconPath);
 	}
 
 	private void trayMenuItemExit_Click(object sender, EventArgs e)

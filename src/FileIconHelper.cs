@@ -20,6 +20,9 @@ public sealed class FileIconHelper
         uint cbFileInfo,
         uint uFlags);
 
+    [DllImport("user32.dll")]
+    static extern bool DestroyIcon(IntPtr hIcon);
+
     public static Icon GetFileIcon(string path)
     {
         ShellFileInfo shfilesinfo = new ShellFileInfo();
@@ -30,7 +33,9 @@ public sealed class FileIconHelper
         // returned instead.
         if (himl != IntPtr.Zero)
         {
-            Icon icon = System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle);
+            // The shell's icon handle is the caller's to destroy, so a copy is returned.
+            Icon icon = (Icon)System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle).Clone();
+            DestroyIcon(shfilesinfo.IconHandle);
             return icon;
         }
 
@@ -46,7 +51,9 @@ public sealed class FileIconHelper
         IntPtr himl = SHGetFileInfo(path, 0, ref shfilesinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shfilesinfo), SHGFI_ICON | SHGFI_SMALLICON);
         if (himl != IntPtr.Zero)
         {
-            Icon icon = System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle);
+            // The shell's icon handle is the caller's to destroy, so a copy is returned.
+            Icon icon = (Icon)System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle).Clone();
+            DestroyIcon(shfilesinfo.IconHandle);
             return icon;
         }
 

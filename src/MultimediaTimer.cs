@@ -278,6 +278,7 @@ public sealed class MultimediaTimer : Component
     protected override void Dispose(bool disposing)
     {
         stop();
+        m_disposed = true;
 
         if (disposing)
         {

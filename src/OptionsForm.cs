@@ -135,8 +135,9 @@ public sealed partial class OptionsForm : Form {
             }
 
             try {
-                // The box text must be a Keys name, or the save stops here.
-                Enum.Parse(typeof(Keys), shortcutBox.Text);
+                // The chosen key must be a Keys name, or the save stops here. The box text is not
+                // one for digit keys, which show a spelled-out label.
+                Enum.Parse(typeof(Keys), shortcutKey.ToString());
             }
             catch {
                 MessageBox.Show("The keyboard shortcut is not valid.", "Amethyst", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -399,16 +400,16 @@ public sealed partial class OptionsForm : Form {
     /// </summary>
     /// <param name="item">The item to assign.</param>
     public void AssignNodeData(TileNode item) {
-        // Matches a child's ImageIndex against the direction, which only holds for placeholders
-        // whose image index is their slot.
+        // Matches a filled child's TileNode.Direction, or a placeholder's image index, which is its
+        // slot, against the direction.
         List<int> path = treeEditor.GetSelectedPath();
 
         TreeNode node = nodeTree.Nodes[0];
 
         foreach (int direction in path) {
             foreach (TreeNode child in node.Nodes) {
-                if (child.ImageIndex == direction) {
-                    node = node.Nodes[direction];
+                if ((child.Tag != null ? (int)((TileNode)child.Tag).Direction : child.ImageIndex) == direction) {
+                    node = child;
                     break;
                 }
             }
@@ -662,7 +663,7 @@ public sealed partial class OptionsForm : Form {
             TreeNode dragged = (TreeNode)e.Data.GetData(typeof(TreeNode));
 
             TreeNode target = tree.GetNodeAt(tree.PointToClient(new Point(e.X, e.Y)));
-            if (target != null && target != dragged && !IsAncestor(dragged, target)) {
+            if (target != null && target.Parent != null && target != dragged && !IsAncestor(dragged, target)) {
                 // A clone is inserted at the target's index and the node at index+1, which is the
                 // old target, is removed. This keeps the sibling order and count unchanged.
                 TreeNode moved = (TreeNode)dragged.Clone();
@@ -714,8 +715,11 @@ public sealed partial class OptionsForm : Form {
                         slot++;
                     }
 
-                    swapped.ImageIndex = slot;
-                    swapped.SelectedImageIndex = slot;
+                    // A placeholder takes its slot's shared image; a filled node keeps its own.
+                    if (swapped.Tag == null) {
+                        swapped.ImageIndex = slot;
+                        swapped.SelectedImageIndex = slot;
+                    }
 
                     if (swapped.Tag != null) {
                         ((TileNode)swapped.Tag).Direction = (Corner)slot;
@@ -811,8 +815,9 @@ public sealed partial class OptionsForm : Form {
 
                     node.Text = data.DisplayName;
 
-                    // A newly filled node gets fresh placeholders using the same skip rule as
-                    // AddChildNodes, so it can take children straight away.
+                    // A newly filled node gets fresh placeholders, replacing any old children, using the
+                    // same skip rule as AddChildNodes, so it can take children straight away.
+                    node.Nodes.Clear();
                     for (int i = 0; i < 4; i++) {
                         if ((int)((TileNode)node.Tag).Direction > 3) {
                             node.Nodes.Add(new TreeNode("<EMPTY>", i, i));
@@ -1426,7 +1431,9 @@ public sealed partial class OptionsForm : Form {
                 }
 
             case DialogResult.Yes: {
-                    SaveOptions();
+                    if (!SaveOptions()) {
+                        return;
+                    }
                     break;
                 }
         }

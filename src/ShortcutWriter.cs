@@ -150,16 +150,16 @@ public sealed class ShortcutWriter : IDisposable
 		return builder.ToString();
 	}
 
-	public int GetIdList()
+	public IntPtr GetIdList()
 	{
 		IntPtr idList = IntPtr.Zero;
 		this.link_object.GetIDList(out idList);
-		return idList.ToInt32();
+		return idList;
 	}
 
-	public void SetIdList(int idList)
+	public void SetIdList(IntPtr idList)
 	{
-		this.link_object.SetIDList(new IntPtr(idList));
+		this.link_object.SetIDList(idList);
 	}
 
 	public int GetHotkey2()
@@ -223,9 +223,8 @@ public sealed class ShortcutWriter : IDisposable
 			this.link_object.SetPath(targetPath);
 			System.Runtime.InteropServices.ComTypes.IPersistFile persistFile = (System.Runtime.InteropServices.ComTypes.IPersistFile)this.link_object;
 			// Writes the .lnk file at linkPath. Any exception along the way makes SaveTo return
-			// false.
+			// false. persistFile shares link_object's wrapper, which Dispose releases.
 			persistFile.Save(linkPath, false);
-			Marshal.ReleaseComObject(persistFile);
 		}
 		catch
 		{
@@ -245,6 +244,10 @@ public sealed class ShortcutWriter : IDisposable
 			{
 				shellLink.SetWorkingDirectory(Path.GetDirectoryName(targetPath));
 			}
+			else if (workingDirectory != null)
+			{
+				shellLink.SetWorkingDirectory(workingDirectory);
+			}
 			shellLink.SetPath(targetPath);
 			shellLink.SetDescription(description);
 			System.Runtime.InteropServices.ComTypes.IPersistFile persistFile = (System.Runtime.InteropServices.ComTypes.IPersistFile)shellLink;
@@ -262,6 +265,7 @@ public sealed class ShortcutWriter : IDisposable
 	public void Dispose()
 	{
 		Marshal.ReleaseComObject(this.link_object);
+		GC.SuppressFinalize(this);
 	}
 
 	private ShortcutWriter.ShellLinkObject shell_link_object;

@@ -1220,7 +1220,7 @@ public sealed class TreeEditor : PictureBox
 				root.Children[j].Top = root.Top;
 				break;
 			}
-			root.SaveAnchor();
+			root.Children[j].SaveAnchor();
 			
 			oldX -= root.Children[j].Left;
 			oldY -= root.Children[j].Top;
@@ -1473,11 +1473,11 @@ public sealed class TreeEditor : PictureBox
 			ResetTreeExtensions();
 			
 			ArrowsOut(_oldRightClickedTreeNode);
-			// The new child slots are added after ArrowsOut so that drag-mode drawing includes
-			// them.
+			// Child slots not yet listed are added after ArrowsOut so that drag-mode drawing
+			// includes them.
 			foreach (LaunchTile node in _oldRightClickedTreeNode.Children)
 			{
-				if (node != null)
+				if (node != null && !_allNodesList.Contains(node))
 				{
 					_allNodesList.Add(node);
 				}
@@ -1510,7 +1510,7 @@ public sealed class TreeEditor : PictureBox
 			ArrowsOut(_oldRightClickedTreeNode);
 			foreach (LaunchTile node in _oldRightClickedTreeNode.Children)
 			{
-				if (node != null)
+				if (node != null && !_allNodesList.Contains(node))
 				{
 					_allNodesList.Add(node);
 				}

@@ -22,7 +22,9 @@
  *    SetWindowPos.  Because this library now answers for user32, those four are exported
  *    here too and forwarded at call time (dlopen "libMonoSupportW.so" + dlsym), so they
  *    behave exactly as before.  All other user32 imports in Mono's assemblies are on
- *    Windows-only code paths and were already EntryPointNotFound with the fallback.
+ *    Windows-only code paths and were already EntryPointNotFound with the fallback. *
+ * 3. DestroyIcon for FileIconHelper: the icons that the shell32 stand-in hands out are
+ *    libgdiplus bitmaps, so destroying one disposes that bitmap.
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
@@ -292,4 +294,11 @@ int SetWindowPos(void *hwnd, void *after, int x, int y, int cx, int cy, unsigned
 {
     int (*f)(void *, void *, int, int, int, int, unsigned) = supportw("SetWindowPos");
     return f ? f(hwnd, after, x, y, cx, cy, flags) : 0;
+}
+
+int GdipDisposeImage(void *image);
+
+int DestroyIcon(void *icon)
+{
+    return icon != NULL && GdipDisposeImage(icon) == 0;
 }

@@ -70,7 +70,7 @@ public class ConfigTests
     [Fact]
     public void SettingsSavedInTheDialogLoadAtTheNextStart() {
         using (TestHost test = new TestHost(null))
-        using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+        using (MessageBoxes boxes = new MessageBoxes(DialogResult.Yes)) {
             string tool = test.MakeFile("tool.sh");
             string game = test.MakeFile("game.sh");
             File.WriteAllText("Amethyst.cfg", Config(State(0, 2, tool, "<Shortcut>Tools</Shortcut><Keyword>-k</Keyword><Argument key=\"65\">-a</Argument>" +
@@ -80,10 +80,19 @@ public class ConfigTests
             using (OptionsForm form = new OptionsForm(test.Host)) {
                 form.Show();
                 ((ComboBox)TestHost.Get(form, "methodCombo")).SelectedIndex = 5;
+                ((CheckBox)TestHost.Get(form, "ctrlCheck")).Checked = false;
+                ((CheckBox)TestHost.Get(form, "shiftCheck")).Checked = false;
+                ((CheckBox)TestHost.Get(form, "altCheck")).Checked = false;
+                // Rebuild Listings, saving with Yes: a save refused for want of a modifier keeps
+                // the dialog and the program open.
+                TestHost.Call(form, "OnQuitClick", null, System.EventArgs.Empty);
+                Assert.True(form.Visible);
+                Assert.Equal(new string[] { "Amethyst: Would you like to save your configuration before leaving?", "Amethyst: You must select at least one modifier key for the shortcut." }, boxes.Captions);
+                boxes.Captions.Clear();
+
                 ((CheckBox)TestHost.Get(form, "ctrlCheck")).Checked = true;
                 ((CheckBox)TestHost.Get(form, "shiftCheck")).Checked = true;
-                ((CheckBox)TestHost.Get(form, "altCheck")).Checked = false;
-                TestHost.Call(form, "ShowShortcutKey", Keys.J);
+                TestHost.Call(form, "ShowShortcutKey", Keys.D7);
                 Assert.True((bool)TestHost.Call(form, "SaveOptions"));
                 form.Close();
             }
@@ -95,9 +104,9 @@ public class ConfigTests
             Assert.Empty(boxes.Captions);
 
             KeyMap keys = store.keys;
-            Assert.Equal(new object[] { 5, true, true, false, Keys.J }, new object[] { keys.mode, keys.requiresControl, keys.requiresShift, keys.requiresAlt, keys.key });
-            Assert.True(keys.MatchesChord(Pressed(Keys.LControlKey, Keys.RShiftKey, Keys.J)));
-            Assert.False(keys.MatchesChord(Pressed(Keys.LControlKey, Keys.J)));
+            Assert.Equal(new object[] { 5, true, true, false, Keys.D7 }, new object[] { keys.mode, keys.requiresControl, keys.requiresShift, keys.requiresAlt, keys.key });
+            Assert.True(keys.MatchesChord(Pressed(Keys.LControlKey, Keys.RShiftKey, Keys.D7)));
+            Assert.False(keys.MatchesChord(Pressed(Keys.LControlKey, Keys.D7)));
             Assert.Equal(3, keys.GetRequiredKeyCount());
 
             TileNode tools = RootOf(store).Children[0];
@@ -174,7 +183,9 @@ public class ConfigTests
 
     /// <summary>
     /// Dragging a tile to another slot in the hierarchy moves its child off the corner that now
-    /// faces the parent, onto the free one.
+    /// faces the parent, onto the free one. A swap with a filled tile leaves the empty slots'
+    /// images alone, the root takes no drop, and a file dropped on a filled tile replaces its
+    /// children with empty slots.
     /// </summary>
     [Fact]
     public void DraggingATileMovesItsChildOffTheFacingCorner() {
@@ -182,23 +193,45 @@ public class ConfigTests
         using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
             string tool = test.MakeFile("tool.sh");
             string game = test.MakeFile("game.sh");
-            File.WriteAllText("Amethyst.cfg", Config(State(0, 0, tool, State(1, 0, game, ""))));
+            string edit = test.MakeFile("edit.sh");
+            File.WriteAllText("Amethyst.cfg", Config(State(0, 0, tool, State(1, 0, game, "")) + State(1, 0, edit, "")));
             Assert.True(test.Load());
-            TileNode tools = test.Host.Controller.RootNode.Children[0];
+            TileNode[] tiles = test.Host.Controller.RootNode.Children;
+            TileNode tools = tiles[0];
             TileNode games = tools.Children[1];
+            TileNode edits = tiles[1];
             using (OptionsForm form = new OptionsForm(test.Host)) {
                 form.Show();
                 TreeView tree = (TreeView)TestHost.Get(form, "nodeTree");
                 tree.ExpandAll();
-                TreeNode target = tree.Nodes[0].Nodes[3];
-                System.Drawing.Point at = tree.PointToScreen(new System.Drawing.Point(target.Bounds.X + 2, target.Bounds.Y + 2));
-                TestHost.Call(form, "GraphDragDrop", tree, new DragEventArgs(new DataObject(tree.Nodes[0].Nodes[0]), 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
+                DropOn(form, tree, tree.Nodes[0].Nodes[3], new DataObject(tree.Nodes[0].Nodes[0]));
 
-                Assert.Equal(new object[] { null, tools, Corner.Right }, new object[] { test.Host.Controller.RootNode.Children[0], test.Host.Controller.RootNode.Children[3], tools.Direction });
+                Assert.Equal(new object[] { null, tools, Corner.Right }, new object[] { tiles[0], tiles[3], tools.Direction });
                 Assert.Equal(new object[] { null, games, Corner.Bottom }, new object[] { tools.Children[1], tools.Children[2], games.Direction });
+
+                ImageList images = (ImageList)TestHost.Get(form, "nodeImages");
+                System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
+                byte[] emptyLeft = (byte[])converter.ConvertTo(images.Images[1], typeof(byte[]));
+                DropOn(form, tree, tree.Nodes[0].Nodes[3], new DataObject(tree.Nodes[0].Nodes[1]));
+                Assert.Equal(new object[] { tools, edits, Corner.Left, Corner.Right }, new object[] { tiles[1], tiles[3], tools.Direction, edits.Direction });
+                Assert.Equal(emptyLeft, (byte[])converter.ConvertTo(images.Images[1], typeof(byte[])));
+
+                DropOn(form, tree, tree.Nodes[0], new DataObject(tree.Nodes[0].Nodes[1]));
+                Assert.Equal(new TileNode[] { null, tools, null, edits }, tiles);
+                Assert.Empty(boxes.Captions);
+
+                DropOn(form, tree, tree.Nodes[0].Nodes[1], new DataObject(DataFormats.FileDrop, new string[] { edit }));
+                Assert.Equal(new string[] { "Notice: Are you sure you want to overwrite this node?" }, boxes.Captions);
+                Assert.Equal("edit", tiles[1].DisplayName);
+                TreeNodeCollection children = tree.Nodes[0].Nodes[1].Nodes;
+                Assert.Equal(new object[] { 3, null, null, null }, new object[] { children.Count, children[0].Tag, children[1].Tag, children[2].Tag });
             }
-            Assert.Empty(boxes.Captions);
         }
+    }
+
+    static void DropOn(OptionsForm form, TreeView tree, TreeNode target, DataObject data) {
+        System.Drawing.Point at = tree.PointToScreen(new System.Drawing.Point(target.Bounds.X + 2, target.Bounds.Y + 2));
+        TestHost.Call(form, "GraphDragDrop", tree, new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
     }
 
     public static Dictionary<Keys, bool> Pressed(params Keys[] keys) {

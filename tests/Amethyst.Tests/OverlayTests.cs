@@ -77,11 +77,12 @@ public class OverlayTests
             string log = Path.Combine(test.Folder, "launched.txt");
             string alpha = test.MakeFile("alpha.sh");
             string gamma = test.MakeFile("gamma.sh");
+            string beta = test.MakeFile("beta.sh");
             File.WriteAllText(alpha, "#!/bin/sh\necho \"alpha $*\" > " + log + "\n");
             Process.Start("chmod", "+x " + alpha).WaitForExit();
             File.WriteAllText("Amethyst.cfg", ConfigTests.Config(
                 ConfigTests.State(0, 1, alpha, "<Shortcut>Alpha</Shortcut><Argument key=\"88\">-x</Argument>" + ConfigTests.State(1, 2, gamma, "<Shortcut>Gamma</Shortcut>")) +
-                ConfigTests.State(3, 3, test.MakeFile("beta.sh"), "<Shortcut>Beta</Shortcut>")));
+                ConfigTests.State(3, 3, beta, "<Shortcut>Beta</Shortcut>")));
             test.Host.Show();
             TileController controller = test.Host.Controller;
 
@@ -114,6 +115,16 @@ public class OverlayTests
             Pump(delegate { return File.Exists(log); });
             Assert.Equal("alpha -x\n", File.ReadAllText(log));
             Assert.Equal("Amethyst: ", Shown(controller));
+
+            // A tile whose program is gone shows a message, and the program goes on.
+            File.Delete(beta);
+            Release(test.Host, Keys.X, Keys.Up, Keys.K, Keys.LControlKey, Keys.LMenu);
+            using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK)) {
+                Press(test.Host, Keys.LControlKey, Keys.LMenu, Keys.K, Keys.Right, Keys.Return);
+                Pump(delegate { return boxes.Captions.Count > 0; });
+                Assert.Single(boxes.Captions);
+                Assert.StartsWith("提示: " + beta + "\n", boxes.Captions[0]);
+            }
             test.Host.Close();
         }
     }

@@ -63,6 +63,10 @@ public class StubbedWindowsTests
             Assert.Contains("/opt/tools", text.Replace("/opt/tools/app.exe", ""));
 
             Assert.False(ShortcutWriter.CreateShortcut("/opt/tools/app.exe", Path.Combine(folder, "missing", "x.lnk"), "", ""));
+
+            // A given working directory is written instead of the target's folder.
+            Assert.True(ShortcutWriter.CreateShortcut("/opt/tools/app.exe", link, "Mod Creator", "/srv/work"));
+            Assert.Contains("/srv/work", File.ReadAllText(link));
         }
         finally {
             Directory.Delete(folder, true);

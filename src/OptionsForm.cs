@@ -400,15 +400,14 @@ public sealed partial class OptionsForm : Form {
     /// </summary>
     /// <param name="item">The item to assign.</param>
     public void AssignNodeData(TileNode item) {
-        // Matches a filled child's TileNode.Direction, or a placeholder's image index, which is its
-        // slot, against the direction.
+        // Matches each child's slot (see SlotOf) against the direction.
         List<int> path = treeEditor.GetSelectedPath();
 
         TreeNode node = nodeTree.Nodes[0];
 
         foreach (int direction in path) {
             foreach (TreeNode child in node.Nodes) {
-                if ((child.Tag != null ? (int)((TileNode)child.Tag).Direction : child.ImageIndex) == direction) {
+                if (SlotOf(child) == direction) {
                     node = child;
                     break;
                 }
@@ -574,9 +573,7 @@ public sealed partial class OptionsForm : Form {
         int opposite = (int)OptionsStore.corners[direction];
 
         foreach (TreeNode child in node.Nodes) {
-            // A filled child's corner is its TileNode's Direction; an empty child's image index is
-            // its slot.
-            switch (child.Tag != null ? ((TileNode)child.Tag).Direction : (Corner)child.ImageIndex) {
+            switch ((Corner)SlotOf(child)) {
                 case Corner.Top: {
                         freeSlots &= ~ModifierFlags.Shift;
                         break;
@@ -630,7 +627,7 @@ public sealed partial class OptionsForm : Form {
         }
 
         foreach (TreeNode child in node.Nodes) {
-            if ((child.Tag != null ? (int)((TileNode)child.Tag).Direction : child.ImageIndex) == opposite) {
+            if (SlotOf(child) == opposite) {
                 if (child.Tag != null) {
                     ((TileNode)node.Tag).Children[opposite] = null;
                     ((TileNode)node.Tag).Children[freeSlot] = (TileNode)child.Tag;
@@ -715,12 +712,7 @@ public sealed partial class OptionsForm : Form {
                         slot++;
                     }
 
-                    // A placeholder takes its slot's shared image; a filled node keeps its own.
-                    if (swapped.Tag == null) {
-                        swapped.ImageIndex = slot;
-                        swapped.SelectedImageIndex = slot;
-                    }
-
+                    // A filled node redraws its own image; a placeholder takes its slot's image.
                     if (swapped.Tag != null) {
                         ((TileNode)swapped.Tag).Direction = (Corner)slot;
 
@@ -729,6 +721,10 @@ public sealed partial class OptionsForm : Form {
                                 nodeImages.Images[swapped.ImageIndex] = bitmap;
                             }
                         }
+                    }
+                    else {
+                        swapped.ImageIndex = slot;
+                        swapped.SelectedImageIndex = slot;
                     }
 
                     if (parent.Tag != null) {
@@ -815,8 +811,8 @@ public sealed partial class OptionsForm : Form {
 
                     node.Text = data.DisplayName;
 
-                    // A newly filled node gets fresh placeholders, replacing any old children, using the
-                    // same skip rule as AddChildNodes, so it can take children straight away.
+                    // A newly filled node gets fresh placeholders, replacing any old children, using
+                    // the same skip rule as AddChildNodes, so it can take children straight away.
                     node.Nodes.Clear();
                     for (int i = 0; i < 4; i++) {
                         if ((int)((TileNode)node.Tag).Direction > 3) {
@@ -837,6 +833,13 @@ public sealed partial class OptionsForm : Form {
 
             e.Effect = DragDropEffects.None;
         }
+    }
+
+    /// <summary>
+    /// A filled node's slot is its TileNode's Direction; a placeholder's image index is its slot.
+    /// </summary>
+    static int SlotOf(TreeNode node) {
+        return node.Tag != null ? (int)((TileNode)node.Tag).Direction : node.ImageIndex;
     }
 
     /// <summary>

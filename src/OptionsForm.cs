@@ -811,7 +811,7 @@ public sealed partial class OptionsForm : Form {
 
                     node.Text = data.DisplayName;
 
-                    // A newly filled node gets fresh placeholders, replacing any old children, using
+                    // A newly filled node gets fresh placeholders, replacing any old children, with
                     // the same skip rule as AddChildNodes, so it can take children straight away.
                     node.Nodes.Clear();
                     for (int i = 0; i < 4; i++) {

@@ -5,7 +5,7 @@ public sealed class BlankForm : ImageForm
 {
 	public BlankForm()
 	{
-		this.Surface.hp(ImageResources.GetIcon().ToBitmap());
+		this.Surface.SetImage(ImageResources.GetIcon().ToBitmap());
 	}
 
 	public void ShowOverlay()

@@ -31,7 +31,7 @@ public sealed class KeyEditorDialog : Form {
     /// key, to pass the keys already in use.
     /// </summary>
     /// <param name="usedKeys">The names of the keys already mapped, such as "A".</param>
-    public void he(string[] usedKeys) {
+    public void Prepare(string[] usedKeys) {
         this.usedKeys = usedKeys;
         Text = "Add Key";
         ActiveControl = keyCombo;
@@ -42,7 +42,7 @@ public sealed class KeyEditorDialog : Form {
     /// The key cannot be changed.
     /// </summary>
     /// <param name="value">The current value of row 0.</param>
-    public void he(string value) {
+    public void Prepare(string value) {
         editingFirstRow = true;
 
         Text = "Edit Key";
@@ -60,7 +60,7 @@ public sealed class KeyEditorDialog : Form {
     /// </summary>
     /// <param name="key">The name of the key being edited.</param>
     /// <param name="value">The current value of that key.</param>
-    public void he(string key, string value) {
+    public void Prepare(string key, string value) {
         editedKey = key;
 
         Text = "Edit Key";

@@ -794,10 +794,10 @@ public sealed partial class OptionsForm : Form {
                     data.IconPath = path;
 
                     using (Icon icon = FileIconHelper.GetFileIcon(path)) {
-                        data.Form.Surface.hp(icon.ToBitmap());
+                        data.Form.Surface.SetImage(icon.ToBitmap());
                     }
 
-                    data.Form.Surface.sh();
+                    data.Form.Surface.Redraw();
 
                     using (Icon smallIcon = FileIconHelper.GetSmallFileIcon(path)) {
                         using (Bitmap bitmap = DrawDirectionArrow(smallIcon.ToBitmap(), (Corner)slot)) {
@@ -1140,10 +1140,10 @@ public sealed partial class OptionsForm : Form {
         data.IconPath = path;
 
         using (Icon icon = FileIconHelper.GetFileIcon(path)) {
-            data.Form.Surface.hp(icon.ToBitmap());
+            data.Form.Surface.SetImage(icon.ToBitmap());
         }
 
-        data.Form.Surface.sh();
+        data.Form.Surface.Redraw();
 
         using (Icon smallIcon = FileIconHelper.GetSmallFileIcon(path)) {
             using (Bitmap bitmap = DrawDirectionArrow(smallIcon.ToBitmap(), (Corner)slot)) {
@@ -1248,10 +1248,10 @@ public sealed partial class OptionsForm : Form {
         data.IconPath = path;
 
         using (Icon icon = FileIconHelper.GetFileIcon(path)) {
-            data.Form.Surface.hp(icon.ToBitmap());
+            data.Form.Surface.SetImage(icon.ToBitmap());
         }
 
-        data.Form.Surface.sh();
+        data.Form.Surface.Redraw();
 
         using (Icon smallIcon = FileIconHelper.GetSmallFileIcon(path)) {
             using (Bitmap bitmap = DrawDirectionArrow(smallIcon.ToBitmap(), (Corner)slot)) {
@@ -1292,7 +1292,7 @@ public sealed partial class OptionsForm : Form {
 
         if (keyList.SelectedItems.Count == 0) {
             using (KeyEditorDialog dialog = new KeyEditorDialog()) {
-                dialog.he(usedKeys.ToArray());
+                dialog.Prepare(usedKeys.ToArray());
                 dialog.Owner = this;
 
                 dialog.ShowDialog();
@@ -1305,14 +1305,14 @@ public sealed partial class OptionsForm : Form {
 
         using (KeyEditorDialog dialog = new KeyEditorDialog()) {
             if (selected.Index == 0) {
-                dialog.he(selected.SubItems[1].Text);
+                dialog.Prepare(selected.SubItems[1].Text);
             }
             else if (selected.Index == keyList.Items.Count - 1) {
-                dialog.he(usedKeys.ToArray());
+                dialog.Prepare(usedKeys.ToArray());
             }
             else {
-                dialog.he(usedKeys.ToArray());
-                dialog.he(selected.Text, selected.SubItems[1].Text);
+                dialog.Prepare(usedKeys.ToArray());
+                dialog.Prepare(selected.Text, selected.SubItems[1].Text);
             }
 
             dialog.Owner = this;

@@ -12,19 +12,19 @@ public sealed class Surface : Control
 	}
 
 	/// <summary>
-	/// Sets the tile's image; sh() shows it.
+	/// Sets the tile's image; Redraw() shows it.
 	/// </summary>
-	public void hp(Bitmap image)
+	public void SetImage(Bitmap image)
 	{
 		this.image = image;
 	}
 
-	public Bitmap hp()
+	public Bitmap GetImage()
 	{
 		return this.image;
 	}
 
-	public void sh()
+	public void Redraw()
 	{
 		this.Invalidate();
 	}

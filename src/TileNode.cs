@@ -59,7 +59,7 @@ public sealed class TileNode
 	public void SetSlot(int slot)
 	{
 		this.Form.Surface.slot = slot;
-		this.Form.Surface.sh();
+		this.Form.Surface.Redraw();
 	}
 
 	/// <summary>
@@ -71,9 +71,9 @@ public sealed class TileNode
 		this.IconPath = path;
 		using (Icon icon = FileIconHelper.GetFileIcon(path))
 		{
-			this.Form.Surface.hp(icon == null ? null : icon.ToBitmap());
+			this.Form.Surface.SetImage(icon == null ? null : icon.ToBitmap());
 		}
-		this.Form.Surface.sh();
+		this.Form.Surface.Redraw();
 	}
 
 	public ImageForm Form;

@@ -150,7 +150,7 @@ public sealed class TreeEditor : PictureBox
 	{
 		_controller = controller;
 		_root = new LaunchTile(0, 0, 4);
-		_root.Icon = controller.RootNode.Form.Surface.hp();
+		_root.Icon = controller.RootNode.Form.Surface.GetImage();
 		_root.Kind = NodeKind.Fixed;
 		_drawnNodesList.Clear();
 		_allNodesList.Clear();

@@ -50,7 +50,7 @@ public class KeyEditorDialogTests
         using (TestHost test = new TestHost(null))
         using (OptionsForm form = MakeForm(test))
         using (KeyEditorDialog dialog = new KeyEditorDialog()) {
-            dialog.he(new string[0]);
+            dialog.Prepare(new string[0]);
             dialog.Owner = form;
             Submit(dialog, "A", "alpha");
 
@@ -74,8 +74,8 @@ public class KeyEditorDialogTests
             form.AddKeyItem(Keys.B, "beta");
             list.Items[1].Selected = true;
 
-            dialog.he(new string[] { "A", "B" });
-            dialog.he("A", "alpha");
+            dialog.Prepare(new string[] { "A", "B" });
+            dialog.Prepare("A", "alpha");
             dialog.Owner = form;
             dialog.Show();
             Assert.Equal("A", Find<ComboBox>(dialog).Text);
@@ -101,7 +101,7 @@ public class KeyEditorDialogTests
             ListView list = KeyList(form);
             form.AddKeyItem(Keys.A, "alpha");
 
-            dialog.he(new string[] { "A" });
+            dialog.Prepare(new string[] { "A" });
             dialog.Owner = form;
             Submit(dialog, key, "other");
 
@@ -125,8 +125,8 @@ public class KeyEditorDialogTests
             form.AddKeyItem(Keys.B, "beta");
             list.Items[2].Selected = true;
 
-            dialog.he(new string[] { "A", "B" });
-            dialog.he("B", "beta");
+            dialog.Prepare(new string[] { "A", "B" });
+            dialog.Prepare("B", "beta");
             dialog.Owner = form;
             Submit(dialog, "A", "other");
 
@@ -144,7 +144,7 @@ public class KeyEditorDialogTests
             ListView list = KeyList(form);
 
             using (KeyEditorDialog dialog = new KeyEditorDialog()) {
-                dialog.he("old");
+                dialog.Prepare("old");
                 dialog.Owner = form;
                 dialog.Show();
                 Assert.False(Find<ComboBox>(dialog).Enabled);

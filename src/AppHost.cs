@@ -514,7 +514,7 @@ public sealed class AppHost : Form
 		trayMenuItemEdit.Size = new System.Drawing.Size(187, 22);
 		trayMenuItemEdit.Text = "设置(&Edit)";
 		trayMenuItemEdit.Click += new System.EventHandler(trayMenuItemEdit_Click);
-		trayMenuItemShowSetting.Name = "form_designer_variable_6";
+		trayMenuItemShowSetting.Name = "trayMenuItemShowSetting";
 		trayMenuItemShowSetting.Size = new System.Drawing.Size(184, 6);
 
 		mainShowConfigCommand.Image = ImageResources.GetBitmap15();
@@ -530,7 +530,7 @@ public sealed class AppHost : Form
 		trayMenuItemAbout.Size = new System.Drawing.Size(187, 22);
 		trayMenuItemAbout.Text = "设置(&Setting)...";
 		trayMenuItemAbout.Click += new System.EventHandler(trayMenuItemAbout_Click);
-		traySeparatorExit.Name = "form_designer_variable_4";
+		traySeparatorExit.Name = "traySeparatorExit";
 		traySeparatorExit.Size = new System.Drawing.Size(184, 6);
 
 		trayMenuItemExit.Image = ImageResources.GetBitmap8();
@@ -542,7 +542,7 @@ public sealed class AppHost : Form
 		AutoScaleDimensions = new System.Drawing.SizeF(6, 12);
 		AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 		ClientSize = new System.Drawing.Size(109, 30);
-		Name = "af";
+		Name = "AppHost";
 		ShowIcon = false;
 		ShowInTaskbar = false;
 		Text = "Amethyst";

@@ -120,7 +120,7 @@ partial class OptionsForm {
       this.mainTabs.Controls.Add(this.aboutPage);
       this.mainTabs.Dock = System.Windows.Forms.DockStyle.Top;
       this.mainTabs.Location = new System.Drawing.Point(0, 0);
-      this.mainTabs.Name = "di";
+      this.mainTabs.Name = "mainTabs";
       this.mainTabs.SelectedIndex = 0;
       this.mainTabs.Size = new System.Drawing.Size(564, 356);
       this.mainTabs.TabIndex = 2;
@@ -129,7 +129,7 @@ partial class OptionsForm {
       // 
       this.itemEditorPage.Controls.Add(this.itemEditorGroup);
       this.itemEditorPage.Location = new System.Drawing.Point(4, 22);
-      this.itemEditorPage.Name = "db";
+      this.itemEditorPage.Name = "itemEditorPage";
       this.itemEditorPage.Padding = new System.Windows.Forms.Padding(3);
       this.itemEditorPage.Size = new System.Drawing.Size(556, 330);
       this.itemEditorPage.TabIndex = 0;
@@ -142,7 +142,7 @@ partial class OptionsForm {
       this.itemEditorGroup.Controls.Add(this.viewTabs);
       this.itemEditorGroup.Dock = System.Windows.Forms.DockStyle.Fill;
       this.itemEditorGroup.Location = new System.Drawing.Point(3, 3);
-      this.itemEditorGroup.Name = "dl";
+      this.itemEditorGroup.Name = "itemEditorGroup";
       this.itemEditorGroup.Size = new System.Drawing.Size(550, 324);
       this.itemEditorGroup.TabIndex = 0;
       this.itemEditorGroup.TabStop = false;
@@ -162,7 +162,7 @@ partial class OptionsForm {
       this.editorGroup.Controls.Add(this.titleLabel);
       this.editorGroup.Controls.Add(this.titleBox);
       this.editorGroup.Location = new System.Drawing.Point(294, 14);
-      this.editorGroup.Name = "ds";
+      this.editorGroup.Name = "editorGroup";
       this.editorGroup.Size = new System.Drawing.Size(250, 304);
       this.editorGroup.TabIndex = 1;
       this.editorGroup.TabStop = false;
@@ -184,7 +184,7 @@ partial class OptionsForm {
       "Purple",
       "Gray"});
       this.colorCombo.Location = new System.Drawing.Point(61, 78);
-      this.colorCombo.Name = "fs";
+      this.colorCombo.Name = "colorCombo";
       this.colorCombo.Size = new System.Drawing.Size(183, 20);
       this.colorCombo.TabIndex = 10;
       this.colorCombo.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.DrawColorItem);
@@ -194,7 +194,7 @@ partial class OptionsForm {
       // 
       this.colorLabel.AutoSize = true;
       this.colorLabel.Location = new System.Drawing.Point(16, 81);
-      this.colorLabel.Name = "fr";
+      this.colorLabel.Name = "colorLabel";
       this.colorLabel.Size = new System.Drawing.Size(43, 12);
       this.colorLabel.TabIndex = 9;
       this.colorLabel.Text = "Color:";
@@ -202,7 +202,7 @@ partial class OptionsForm {
       // addButton
       // 
       this.addButton.Location = new System.Drawing.Point(148, 275);
-      this.addButton.Name = "eh";
+      this.addButton.Name = "addButton";
       this.addButton.Size = new System.Drawing.Size(45, 23);
       this.addButton.TabIndex = 8;
       this.addButton.Text = "Add";
@@ -212,7 +212,7 @@ partial class OptionsForm {
       // clearButton
       // 
       this.clearButton.Location = new System.Drawing.Point(199, 275);
-      this.clearButton.Name = "ei";
+      this.clearButton.Name = "clearButton";
       this.clearButton.Size = new System.Drawing.Size(45, 23);
       this.clearButton.TabIndex = 7;
       this.clearButton.Text = "Clear";
@@ -227,7 +227,7 @@ partial class OptionsForm {
       this.keyList.ContextMenuStrip = this.keyMenu;
       this.keyList.FullRowSelect = true;
       this.keyList.Location = new System.Drawing.Point(29, 125);
-      this.keyList.Name = "ed";
+      this.keyList.Name = "keyList";
       this.keyList.Size = new System.Drawing.Size(215, 147);
       this.keyList.TabIndex = 6;
       this.keyList.UseCompatibleStateImageBehavior = false;
@@ -250,14 +250,14 @@ partial class OptionsForm {
       this.playKeyMenuItem,
       this.addKeyMenuItem,
       this.deleteKeyMenuItem});
-      this.keyMenu.Name = "fa";
+      this.keyMenu.Name = "keyMenu";
       this.keyMenu.Size = new System.Drawing.Size(120, 70);
       this.keyMenu.Opening += new System.ComponentModel.CancelEventHandler(this.OnKeyMenuOpening);
       // 
       // playKeyMenuItem
       // 
       this.playKeyMenuItem.Image = ImageResources.GetBitmap20();
-      this.playKeyMenuItem.Name = "fd";
+      this.playKeyMenuItem.Name = "playKeyMenuItem";
       this.playKeyMenuItem.Size = new System.Drawing.Size(119, 22);
       this.playKeyMenuItem.Text = "&Play";
       this.playKeyMenuItem.Click += new System.EventHandler(this.OnPlayKeyClick);
@@ -265,7 +265,7 @@ partial class OptionsForm {
       // addKeyMenuItem
       // 
       this.addKeyMenuItem.Image = ImageResources.GetBitmap1();
-      this.addKeyMenuItem.Name = "fb";
+      this.addKeyMenuItem.Name = "addKeyMenuItem";
       this.addKeyMenuItem.Size = new System.Drawing.Size(119, 22);
       this.addKeyMenuItem.Text = "&Add";
       this.addKeyMenuItem.Click += new System.EventHandler(this.OnAddKeyClick);
@@ -273,7 +273,7 @@ partial class OptionsForm {
       // deleteKeyMenuItem
       // 
       this.deleteKeyMenuItem.Image = ImageResources.GetBitmap5();
-      this.deleteKeyMenuItem.Name = "fc";
+      this.deleteKeyMenuItem.Name = "deleteKeyMenuItem";
       this.deleteKeyMenuItem.Size = new System.Drawing.Size(119, 22);
       this.deleteKeyMenuItem.Text = "&Delete";
       this.deleteKeyMenuItem.Click += new System.EventHandler(this.OnDeleteKeyClick);
@@ -282,7 +282,7 @@ partial class OptionsForm {
       // 
       this.keyLabel.AutoSize = true;
       this.keyLabel.Location = new System.Drawing.Point(16, 107);
-      this.keyLabel.Name = "ec";
+      this.keyLabel.Name = "keyLabel";
       this.keyLabel.Size = new System.Drawing.Size(66, 12);
       this.keyLabel.TabIndex = 5;
       this.keyLabel.Text = "Ambient Key:";
@@ -290,7 +290,7 @@ partial class OptionsForm {
       // browseButton
       // 
       this.browseButton.Location = new System.Drawing.Point(218, 50);
-      this.browseButton.Name = "dz";
+      this.browseButton.Name = "browseButton";
       this.browseButton.Size = new System.Drawing.Size(26, 19);
       this.browseButton.TabIndex = 4;
       this.browseButton.Text = "...";
@@ -301,7 +301,7 @@ partial class OptionsForm {
       // 
       this.pathBox.AllowDrop = true;
       this.pathBox.Location = new System.Drawing.Point(61, 50);
-      this.pathBox.Name = "ea";
+      this.pathBox.Name = "pathBox";
       this.pathBox.Size = new System.Drawing.Size(151, 19);
       this.pathBox.TabIndex = 3;
       // 
@@ -309,7 +309,7 @@ partial class OptionsForm {
       // 
       this.imageLabel.AutoSize = true;
       this.imageLabel.Location = new System.Drawing.Point(16, 53);
-      this.imageLabel.Name = "eb";
+      this.imageLabel.Name = "imageLabel";
       this.imageLabel.Size = new System.Drawing.Size(41, 12);
       this.imageLabel.TabIndex = 2;
       this.imageLabel.Text = "Image:";
@@ -318,7 +318,7 @@ partial class OptionsForm {
       // 
       this.titleLabel.AutoSize = true;
       this.titleLabel.Location = new System.Drawing.Point(16, 25);
-      this.titleLabel.Name = "dx";
+      this.titleLabel.Name = "titleLabel";
       this.titleLabel.Size = new System.Drawing.Size(31, 12);
       this.titleLabel.TabIndex = 1;
       this.titleLabel.Text = "Title:";
@@ -326,7 +326,7 @@ partial class OptionsForm {
       // titleBox
       // 
       this.titleBox.Location = new System.Drawing.Point(61, 22);
-      this.titleBox.Name = "dy";
+      this.titleBox.Name = "titleBox";
       this.titleBox.Size = new System.Drawing.Size(183, 19);
       this.titleBox.TabIndex = 0;
       // 
@@ -337,7 +337,7 @@ partial class OptionsForm {
       this.viewTabs.Controls.Add(this.mapPage);
       this.viewTabs.ItemSize = new System.Drawing.Size(85, 22);
       this.viewTabs.Location = new System.Drawing.Point(6, 18);
-      this.viewTabs.Name = "dm";
+      this.viewTabs.Name = "viewTabs";
       this.viewTabs.SelectedIndex = 0;
       this.viewTabs.Size = new System.Drawing.Size(276, 298);
       this.viewTabs.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
@@ -349,7 +349,7 @@ partial class OptionsForm {
       this.hierarchyPage.Controls.Add(this.nodeTree);
       this.hierarchyPage.Location = new System.Drawing.Point(4, 4);
       this.hierarchyPage.Margin = new System.Windows.Forms.Padding(0);
-      this.hierarchyPage.Name = "dq";
+      this.hierarchyPage.Name = "hierarchyPage";
       this.hierarchyPage.Size = new System.Drawing.Size(268, 268);
       this.hierarchyPage.TabIndex = 1;
       this.hierarchyPage.Text = "Hierarchial View";
@@ -366,7 +366,7 @@ partial class OptionsForm {
       this.nodeTree.ImageList = this.nodeImages;
       this.nodeTree.ItemHeight = 20;
       this.nodeTree.Location = new System.Drawing.Point(0, 0);
-      this.nodeTree.Name = "dr";
+      this.nodeTree.Name = "nodeTree";
       this.nodeTree.SelectedImageIndex = 0;
       this.nodeTree.ShowPlusMinus = false;
       this.nodeTree.ShowRootLines = false;
@@ -386,14 +386,14 @@ partial class OptionsForm {
       this.clearTargetItem,
       this.nodeMenuSeparator2,
       this.openLocationItem});
-      this.nodeMenu.Name = "fg";
+      this.nodeMenu.Name = "nodeMenu";
       this.nodeMenu.Size = new System.Drawing.Size(287, 104);
       this.nodeMenu.Opening += new System.ComponentModel.CancelEventHandler(this.NodeMenu_Opening);
       // 
       // addFileItem
       // 
       this.addFileItem.Image = ImageResources.GetBitmap19();
-      this.addFileItem.Name = "em";
+      this.addFileItem.Name = "addFileItem";
       this.addFileItem.Size = new System.Drawing.Size(286, 22);
       this.addFileItem.Text = "Add Selected File from Map";
       this.addFileItem.Click += new System.EventHandler(this.OnAddFileClick);
@@ -401,20 +401,20 @@ partial class OptionsForm {
       // addDirectoryItem
       // 
       this.addDirectoryItem.Image = ImageResources.GetBitmap10();
-      this.addDirectoryItem.Name = "en";
+      this.addDirectoryItem.Name = "addDirectoryItem";
       this.addDirectoryItem.Size = new System.Drawing.Size(286, 22);
       this.addDirectoryItem.Text = "Add Directory to Node";
       this.addDirectoryItem.Click += new System.EventHandler(this.OnAddDirectoryClick);
       // 
       // nodeMenuSeparator1
       // 
-      this.nodeMenuSeparator1.Name = "ew";
+      this.nodeMenuSeparator1.Name = "nodeMenuSeparator1";
       this.nodeMenuSeparator1.Size = new System.Drawing.Size(283, 6);
       // 
       // clearTargetItem
       // 
       this.clearTargetItem.Image = ImageResources.GetBitmap5();
-      this.clearTargetItem.Name = "el";
+      this.clearTargetItem.Name = "clearTargetItem";
       this.clearTargetItem.ShortcutKeys = System.Windows.Forms.Keys.Delete;
       this.clearTargetItem.Size = new System.Drawing.Size(286, 22);
       this.clearTargetItem.Text = "&Delete"; 
@@ -422,13 +422,13 @@ partial class OptionsForm {
       // 
       // nodeMenuSeparator2
       // 
-      this.nodeMenuSeparator2.Name = "fe";
+      this.nodeMenuSeparator2.Name = "nodeMenuSeparator2";
       this.nodeMenuSeparator2.Size = new System.Drawing.Size(283, 6);
       // 
       // openLocationItem
       // 
       this.openLocationItem.Image = ImageResources.GetBitmap11();
-      this.openLocationItem.Name = "ff";
+      this.openLocationItem.Name = "openLocationItem";
       this.openLocationItem.Size = new System.Drawing.Size(286, 22);
       this.openLocationItem.Text = "Open File Location";
       this.openLocationItem.Click += new System.EventHandler(this.OnOpenLocationClick);
@@ -444,7 +444,7 @@ partial class OptionsForm {
       this.mapPage.Controls.Add(this.treeEditor);
       this.mapPage.Location = new System.Drawing.Point(4, 4);
       this.mapPage.Margin = new System.Windows.Forms.Padding(0);
-      this.mapPage.Name = "dn";
+      this.mapPage.Name = "mapPage";
       this.mapPage.Size = new System.Drawing.Size(268, 268);
       this.mapPage.TabIndex = 0;
       this.mapPage.Text = "Map Listing View";
@@ -454,7 +454,7 @@ partial class OptionsForm {
       // 
       this.treeEditor.AllowDrop = true;
       this.treeEditor.Location = new System.Drawing.Point(0, 0);
-      this.treeEditor.Name = "dp";
+      this.treeEditor.Name = "treeEditor";
       this.treeEditor.SetProject(null);
       this.treeEditor.Size = new System.Drawing.Size(268, 268);
       this.treeEditor.TabIndex = 1;
@@ -464,7 +464,7 @@ partial class OptionsForm {
       // 
       this.optionsPage.Controls.Add(this.optionsGroup);
       this.optionsPage.Location = new System.Drawing.Point(4, 22);
-      this.optionsPage.Name = "dc";
+      this.optionsPage.Name = "optionsPage";
       this.optionsPage.Padding = new System.Windows.Forms.Padding(3);
       this.optionsPage.Size = new System.Drawing.Size(556, 330);
       this.optionsPage.TabIndex = 1;
@@ -484,7 +484,7 @@ partial class OptionsForm {
       this.optionsGroup.Controls.Add(this.startupCheck);
       this.optionsGroup.Dock = System.Windows.Forms.DockStyle.Fill;
       this.optionsGroup.Location = new System.Drawing.Point(3, 3);
-      this.optionsGroup.Name = "dj";
+      this.optionsGroup.Name = "optionsGroup";
       this.optionsGroup.Size = new System.Drawing.Size(550, 324);
       this.optionsGroup.TabIndex = 0;
       this.optionsGroup.TabStop = false;
@@ -494,7 +494,7 @@ partial class OptionsForm {
       // 
       this.shadowCheck.AutoSize = true;
       this.shadowCheck.Location = new System.Drawing.Point(27, 140);
-      this.shadowCheck.Name = "fq";
+      this.shadowCheck.Name = "shadowCheck";
       this.shadowCheck.Size = new System.Drawing.Size(93, 16);
       this.shadowCheck.TabIndex = 8;
       this.shadowCheck.Text = "Show Hidden";
@@ -506,7 +506,7 @@ partial class OptionsForm {
       this.topmostCheck.Checked = true;
       this.topmostCheck.CheckState = System.Windows.Forms.CheckState.Checked;
       this.topmostCheck.Location = new System.Drawing.Point(27, 118);
-      this.topmostCheck.Name = "fp";
+      this.topmostCheck.Name = "topmostCheck";
       this.topmostCheck.Size = new System.Drawing.Size(210, 16);
       this.topmostCheck.TabIndex = 7;
       this.topmostCheck.Text = "Save and Restore Configuration on Start";
@@ -524,7 +524,7 @@ partial class OptionsForm {
       this.methodGroup.Controls.Add(this.methodLabel);
       this.methodGroup.Controls.Add(this.methodCombo);
       this.methodGroup.Location = new System.Drawing.Point(279, 18);
-      this.methodGroup.Name = "fg";
+      this.methodGroup.Name = "methodGroup";
       this.methodGroup.Size = new System.Drawing.Size(265, 163);
       this.methodGroup.TabIndex = 6;
       this.methodGroup.TabStop = false;
@@ -534,7 +534,7 @@ partial class OptionsForm {
       // 
       this.shortcutLabel.AutoSize = true;
       this.shortcutLabel.Location = new System.Drawing.Point(90, 126);
-      this.shortcutLabel.Name = "fn";
+      this.shortcutLabel.Name = "shortcutLabel";
       this.shortcutLabel.Size = new System.Drawing.Size(27, 12);
       this.shortcutLabel.TabIndex = 7;
       this.shortcutLabel.Text = "Key:";
@@ -542,7 +542,7 @@ partial class OptionsForm {
       // shortcutBox
       // 
       this.shortcutBox.Location = new System.Drawing.Point(123, 123);
-      this.shortcutBox.Name = "fo";
+      this.shortcutBox.Name = "shortcutBox";
       this.shortcutBox.Size = new System.Drawing.Size(97, 19);
       this.shortcutBox.TabIndex = 6;
       this.shortcutBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ShortcutBox_KeyDown);
@@ -552,7 +552,7 @@ partial class OptionsForm {
       // 
       this.altCheck.AutoSize = true;
       this.altCheck.Location = new System.Drawing.Point(92, 100);
-      this.altCheck.Name = "fj";
+      this.altCheck.Name = "altCheck";
       this.altCheck.Size = new System.Drawing.Size(39, 16);
       this.altCheck.TabIndex = 5;
       this.altCheck.Text = "Alt";
@@ -562,7 +562,7 @@ partial class OptionsForm {
       // 
       this.ctrlCheck.AutoSize = true;
       this.ctrlCheck.Location = new System.Drawing.Point(92, 78);
-      this.ctrlCheck.Name = "fk";
+      this.ctrlCheck.Name = "ctrlCheck";
       this.ctrlCheck.Size = new System.Drawing.Size(48, 16);
       this.ctrlCheck.TabIndex = 4;
       this.ctrlCheck.Text = "Ctrl";
@@ -572,7 +572,7 @@ partial class OptionsForm {
       // 
       this.modifiersLabel.AutoSize = true;
       this.modifiersLabel.Location = new System.Drawing.Point(17, 57);
-      this.modifiersLabel.Name = "fl";
+      this.modifiersLabel.Name = "modifiersLabel";
       this.modifiersLabel.Size = new System.Drawing.Size(61, 12);
       this.modifiersLabel.TabIndex = 3;
       this.modifiersLabel.Text = "Modifiers:";
@@ -581,7 +581,7 @@ partial class OptionsForm {
       // 
       this.shiftCheck.AutoSize = true;
       this.shiftCheck.Location = new System.Drawing.Point(92, 56);
-      this.shiftCheck.Name = "fm";
+      this.shiftCheck.Name = "shiftCheck";
       this.shiftCheck.Size = new System.Drawing.Size(43, 16);
       this.shiftCheck.TabIndex = 2;
       this.shiftCheck.Text = "Shift";
@@ -591,7 +591,7 @@ partial class OptionsForm {
       // 
       this.methodLabel.AutoSize = true;
       this.methodLabel.Location = new System.Drawing.Point(17, 25);
-      this.methodLabel.Name = "fh";
+      this.methodLabel.Name = "methodLabel";
       this.methodLabel.Size = new System.Drawing.Size(48, 12);
       this.methodLabel.TabIndex = 1;
       this.methodLabel.Text = "Method:";
@@ -608,7 +608,7 @@ partial class OptionsForm {
       "Right Single Click",
       "Keyboard Shortcut"});
       this.methodCombo.Location = new System.Drawing.Point(71, 21);
-      this.methodCombo.Name = "fi";
+      this.methodCombo.Name = "methodCombo";
       this.methodCombo.Size = new System.Drawing.Size(149, 20);
       this.methodCombo.TabIndex = 0;
       this.methodCombo.SelectedIndexChanged += new System.EventHandler(this.OnMethodChanged);
@@ -617,7 +617,7 @@ partial class OptionsForm {
       // 
       this.rebuildButton.Image = ImageResources.GetBitmap8();
       this.rebuildButton.Location = new System.Drawing.Point(426, 293);
-      this.rebuildButton.Name = "eu";
+      this.rebuildButton.Name = "rebuildButton";
       this.rebuildButton.Size = new System.Drawing.Size(118, 25);
       this.rebuildButton.TabIndex = 5;
       this.rebuildButton.Text = "Rebuild Listings";
@@ -629,7 +629,7 @@ partial class OptionsForm {
       // 
       this.soundCheck.AutoSize = true;
       this.soundCheck.Location = new System.Drawing.Point(27, 96);
-      this.soundCheck.Name = "er";
+      this.soundCheck.Name = "soundCheck";
       this.soundCheck.Size = new System.Drawing.Size(191, 16);
       this.soundCheck.TabIndex = 4;
       this.soundCheck.Text = "Save and Restore Notes on Start";
@@ -641,7 +641,7 @@ partial class OptionsForm {
       this.animateCheck.Checked = true;
       this.animateCheck.CheckState = System.Windows.Forms.CheckState.Checked;
       this.animateCheck.Location = new System.Drawing.Point(27, 74);
-      this.animateCheck.Name = "ej";
+      this.animateCheck.Name = "animateCheck";
       this.animateCheck.Size = new System.Drawing.Size(233, 16);
       this.animateCheck.TabIndex = 3;
       this.animateCheck.Text = "Always open in edit mode (no preview)";
@@ -653,7 +653,7 @@ partial class OptionsForm {
       this.showTitleCheck.Checked = true;
       this.showTitleCheck.CheckState = System.Windows.Forms.CheckState.Checked;
       this.showTitleCheck.Location = new System.Drawing.Point(27, 52);
-      this.showTitleCheck.Name = "eg";
+      this.showTitleCheck.Name = "showTitleCheck";
       this.showTitleCheck.Size = new System.Drawing.Size(156, 16);
       this.showTitleCheck.TabIndex = 2;
       this.showTitleCheck.Text = "Sort favorites alphabetically";
@@ -664,7 +664,7 @@ partial class OptionsForm {
       this.defaultViewGroup.Controls.Add(this.mapDefaultRadio);
       this.defaultViewGroup.Controls.Add(this.hierarchyDefaultRadio);
       this.defaultViewGroup.Location = new System.Drawing.Point(17, 168);
-      this.defaultViewGroup.Name = "du";
+      this.defaultViewGroup.Name = "defaultViewGroup";
       this.defaultViewGroup.Size = new System.Drawing.Size(224, 65);
       this.defaultViewGroup.TabIndex = 1;
       this.defaultViewGroup.TabStop = false;
@@ -674,7 +674,7 @@ partial class OptionsForm {
       // 
       this.mapDefaultRadio.AutoSize = true;
       this.mapDefaultRadio.Location = new System.Drawing.Point(21, 40);
-      this.mapDefaultRadio.Name = "dv";
+      this.mapDefaultRadio.Name = "mapDefaultRadio";
       this.mapDefaultRadio.Size = new System.Drawing.Size(111, 16);
       this.mapDefaultRadio.TabIndex = 1;
       this.mapDefaultRadio.Text = "WordPad (large)";
@@ -685,7 +685,7 @@ partial class OptionsForm {
       this.hierarchyDefaultRadio.AutoSize = true;
       this.hierarchyDefaultRadio.Checked = true;
       this.hierarchyDefaultRadio.Location = new System.Drawing.Point(21, 18);
-      this.hierarchyDefaultRadio.Name = "dw";
+      this.hierarchyDefaultRadio.Name = "hierarchyDefaultRadio";
       this.hierarchyDefaultRadio.Size = new System.Drawing.Size(83, 16);
       this.hierarchyDefaultRadio.TabIndex = 0;
       this.hierarchyDefaultRadio.TabStop = true;
@@ -696,7 +696,7 @@ partial class OptionsForm {
       // 
       this.startupCheck.AutoSize = true;
       this.startupCheck.Location = new System.Drawing.Point(27, 30);
-      this.startupCheck.Name = "dk";
+      this.startupCheck.Name = "startupCheck";
       this.startupCheck.Size = new System.Drawing.Size(214, 16);
       this.startupCheck.TabIndex = 0;
       this.startupCheck.Text = "Load Amethyst on Windows Startup+Login";
@@ -708,7 +708,7 @@ partial class OptionsForm {
       this.aboutPage.Controls.Add(this.websiteLink);
       this.aboutPage.Controls.Add(this.logoPicture);
       this.aboutPage.Location = new System.Drawing.Point(4, 22);
-      this.aboutPage.Name = "dd";
+      this.aboutPage.Name = "aboutPage";
       this.aboutPage.Padding = new System.Windows.Forms.Padding(3);
       this.aboutPage.Size = new System.Drawing.Size(556, 330);
       this.aboutPage.TabIndex = 2;
@@ -720,7 +720,7 @@ partial class OptionsForm {
       this.websiteLink.AutoSize = true;
       this.websiteLink.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
       this.websiteLink.Location = new System.Drawing.Point(286, 120);
-      this.websiteLink.Name = "de";
+      this.websiteLink.Name = "websiteLink";
       this.websiteLink.Size = new System.Drawing.Size(231, 15);
       this.websiteLink.TabIndex = 1;
       this.websiteLink.TabStop = true;
@@ -729,9 +729,9 @@ partial class OptionsForm {
       // 
       // logoPicture
       // 
-      this.logoPicture.Image = ((System.Drawing.Image)(resources.GetObject("ava.image")));
+      this.logoPicture.Image = ((System.Drawing.Image)(resources.GetObject("logoPicture.Image")));
       this.logoPicture.Location = new System.Drawing.Point(21, 18);
-      this.logoPicture.Name = "df";
+      this.logoPicture.Name = "logoPicture";
       this.logoPicture.Size = new System.Drawing.Size(510, 145);
       this.logoPicture.TabIndex = 0;
       this.logoPicture.TabStop = false;
@@ -739,7 +739,7 @@ partial class OptionsForm {
       // selectButton
       // 
       this.selectButton.Location = new System.Drawing.Point(470, 358);
-      this.selectButton.Name = "dg";
+      this.selectButton.Name = "selectButton";
       this.selectButton.Size = new System.Drawing.Size(90, 25);
       this.selectButton.TabIndex = 5;
       this.selectButton.Text = "Select";
@@ -749,7 +749,7 @@ partial class OptionsForm {
       // cancelButton
       // 
       this.cancelButton.Location = new System.Drawing.Point(378, 358);
-      this.cancelButton.Name = "dh";
+      this.cancelButton.Name = "cancelButton";
       this.cancelButton.Size = new System.Drawing.Size(90, 25);
       this.cancelButton.TabIndex = 4;
       this.cancelButton.Text = "Cancel";
@@ -768,7 +768,7 @@ partial class OptionsForm {
       // 
       // baseImages
       // 
-      this.baseImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("eq.ImageStream")));
+      this.baseImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("baseImages.ImageStream")));
       this.baseImages.TransparentColor = System.Drawing.Color.Transparent;
       this.baseImages.Images.SetKeyName(0, "mixed.ico");
       this.baseImages.Images.SetKeyName(1, "folder.ico");
@@ -784,7 +784,7 @@ partial class OptionsForm {
       this.infoButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
       this.infoButton.Image = ImageResources.GetBitmap15();
       this.infoButton.Location = new System.Drawing.Point(544, 1);
-      this.infoButton.Name = "es";
+      this.infoButton.Name = "infoButton";
       this.infoButton.Size = new System.Drawing.Size(16, 16);
       this.infoButton.TabIndex = 7;
       this.toolTip.SetToolTip(this.infoButton, "Website");
@@ -801,7 +801,7 @@ partial class OptionsForm {
       this.topMostButton.ImageIndex = 0;
       this.topMostButton.ImageList = this.topMostImages;
       this.topMostButton.Location = new System.Drawing.Point(522, 1);
-      this.topMostButton.Name = "ft";
+      this.topMostButton.Name = "topMostButton";
       this.topMostButton.Size = new System.Drawing.Size(16, 16);
       this.topMostButton.TabIndex = 9;
       this.toolTip.SetToolTip(this.topMostButton, "Always on top");
@@ -810,7 +810,7 @@ partial class OptionsForm {
       // 
       // topMostImages
       // 
-      this.topMostImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("fu.ImageStream")));
+      this.topMostImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("topMostImages.ImageStream")));
       this.topMostImages.TransparentColor = System.Drawing.Color.Transparent;
       this.topMostImages.Images.SetKeyName(0, "[DarkRed]Arrow.ico");
       this.topMostImages.Images.SetKeyName(1, "[Firebrick]Arrow.ico");
@@ -818,7 +818,7 @@ partial class OptionsForm {
       // quitButton
       // 
       this.quitButton.Location = new System.Drawing.Point(286, 358);
-      this.quitButton.Name = "ev";
+      this.quitButton.Name = "quitButton";
       this.quitButton.Size = new System.Drawing.Size(90, 25);
       this.quitButton.TabIndex = 8;
       this.quitButton.Text = "Quit";
@@ -830,13 +830,13 @@ partial class OptionsForm {
       this.browseMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
       this.fileFromMapItem,
       this.fileFromDiskItem});
-      this.browseMenu.Name = "amb";
+      this.browseMenu.Name = "browseMenu";
       this.browseMenu.Size = new System.Drawing.Size(167, 48);
       // 
       // fileFromMapItem
       // 
       this.fileFromMapItem.Image = ImageResources.GetBitmap19();
-      this.fileFromMapItem.Name = "ey";
+      this.fileFromMapItem.Name = "fileFromMapItem";
       this.fileFromMapItem.Size = new System.Drawing.Size(166, 22);
       this.fileFromMapItem.Text = "File from &Map...";
       this.fileFromMapItem.Click += new System.EventHandler(this.OnBrowseFileClick);
@@ -844,7 +844,7 @@ partial class OptionsForm {
       // fileFromDiskItem
       // 
       this.fileFromDiskItem.Image = ImageResources.GetBitmap10();
-      this.fileFromDiskItem.Name = "ez";
+      this.fileFromDiskItem.Name = "fileFromDiskItem";
       this.fileFromDiskItem.Size = new System.Drawing.Size(166, 22);
       this.fileFromDiskItem.Text = "File from &Disk...";
       this.fileFromDiskItem.Click += new System.EventHandler(this.OnBrowseFolderClick);
@@ -863,7 +863,7 @@ partial class OptionsForm {
       this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
       this.MaximizeBox = false;
       this.MinimizeBox = false;
-      this.Name = "m";
+      this.Name = "OptionsForm";
       this.Text = "Data Manager";
       this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.OptionsForm_FormClosed);
       this.Load += new System.EventHandler(this.OptionsForm_Load);

@@ -38,14 +38,14 @@ public sealed class AppHost : Form
 
 	private void AppHost_Load(object sender, EventArgs e)
 	{
-		this.m_editor = new PopupTip();
-		this.m_editor.Visible = false;
+		this.popupTip = new PopupTip();
+		this.popupTip.Visible = false;
 		// The hook callbacks read AppHost.Manager, and Manager is assigned a few lines below.
 		this.hook = new HookManager();
 		this.hook.AddKeyDownHandler(new KeyInterceptHandler(this.AppHost_KeyDown));
 		this.hook.AddKeyUpHandler(new KeyInterceptHandler(this.AppHost_KeyUp));
 		this.hook.Install();
-		this.Controller = new TileController(this, this.m_editor);
+		this.Controller = new TileController(this, this.popupTip);
 		AppHost.Manager = new OptionsStore(this.Controller, this);
 		if (AppHost.Manager.Load("Amethyst.cfg"))
 		{
@@ -89,7 +89,7 @@ public sealed class AppHost : Form
 		{
 			this.isPressRight = false;
 		}
-		this.alt_is_down = false;
+		this.isLaunchBlocked = false;
 	}
 
 	/// <summary>
@@ -98,7 +98,7 @@ public sealed class AppHost : Form
 	/// </summary>
 	private void AppHost_KeyDown(Keys key, ref bool handled)
 	{
-		bool selectionOpen = !AppHost.Manager.topmost && this.isOut;
+		bool selectionOpen = !AppHost.Manager.topmost && this.isOverlayOpen;
 		bool wasActive = this.isChordActive;
 		int count = this.pressedKeys.Count;
 		this.pressedKeys[key] = true;
@@ -158,9 +158,9 @@ public sealed class AppHost : Form
 					return;
 				}
 				// Letter launch needs a key beyond the chord, e.g. Ctrl+Alt+Space (3 keys) plus A
-				// makes 4. alt_is_down blocks this right after a launch until some key is
+				// makes 4. isLaunchBlocked, set right after a launch, holds it off until some key is
 				// released.
-				if (!this.alt_is_down && this.isChordActive && this.pressedKeys.Count > AppHost.Manager.keys.GetRequiredKeyCount())
+				if (!this.isLaunchBlocked && this.isChordActive && this.pressedKeys.Count > AppHost.Manager.keys.GetRequiredKeyCount())
 				{
 					string keyName = key.ToString();
 					// Keys.ToString gives a one-character name only for letters and digits, e.g.
@@ -177,8 +177,8 @@ public sealed class AppHost : Form
 
 	private void AppHost_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		this.m_editor.Close();
-		this.m_editor.Dispose();
+		this.popupTip.Close();
+		this.popupTip.Dispose();
 		this.mainTrayIcon.Dispose();
 		this.hook.Uninstall();
 	}
@@ -212,7 +212,7 @@ public sealed class AppHost : Form
 		}
 		if (showSettingsOnRoot)
 		{
-			this.alt_is_down = true;
+			this.isLaunchBlocked = true;
 		}
 	}
 
@@ -265,7 +265,7 @@ public sealed class AppHost : Form
 	/// </summary>
 	private bool EndSelection()
 	{
-		if (this.isOut)
+		if (this.isOverlayOpen)
 		{
 			// With sound and topmost set, releasing the chord launches the highlighted tile.
 			// Passing false skips the settings dialog when root is highlighted.
@@ -275,10 +275,10 @@ public sealed class AppHost : Form
 			}
 			((BlankForm)this.Controller.RootNode.Form).HideOverlay();
 			this.Controller.ResetToRoot();
-			this.m_editor.Hide();
-			this.isOut = false;
+			this.popupTip.Hide();
+			this.isOverlayOpen = false;
 			this.isChordActive = false;
-			this.alt_is_down = false;
+			this.isLaunchBlocked = false;
 			this.pressedKeys.Clear();
 			return true;
 		}
@@ -293,7 +293,7 @@ public sealed class AppHost : Form
 		}
 		((BlankForm)this.Controller.RootNode.Form).ShowOverlay();
 		this.Controller.Navigate(Corner.WINDOW_POSITION_ACTIVATE);
-		this.isOut = true;
+		this.isOverlayOpen = true;
 		// A new selection may launch again.
 		this.isLaunching = false;
 		return true;
@@ -309,7 +309,7 @@ public sealed class AppHost : Form
 		// The null check keeps a second dialog from opening while one is already up.
 		if (this.dlgSettings == null)
 		{
-			this.m_editor.Hide();
+			this.popupTip.Hide();
 			this.dlgSettings = new OptionsForm(this);
 			this.dlgSettings.Icon = Icon.ExtractAssociatedIcon(Application.ExecutablePath);
 			this.dlgSettings.mainTabs.SelectedIndex = 0;
@@ -459,7 +459,7 @@ public sealed class AppHost : Form
 	private ToolStripMenuItem trayMenuItemAbout;
 	private ToolStripSeparator traySeparatorExit;
 	private ToolStripMenuItem trayMenuItemEdit;
-	private ToolStripSeparator trayMenuItemShowSetting;
+	private ToolStripSeparator traySeparatorEdit;
 	private ToolStripMenuItem mainShowConfigCommand;
 	private Dictionary<Keys, bool> pressedKeys = new Dictionary<Keys, bool>();
 
@@ -470,7 +470,7 @@ public sealed class AppHost : Form
 	private void InitializeComponent()
 	{
 		this.components = new Container();
-		System.ComponentModel.ComponentResourceManager TComponentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof(AppHost));
+		System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AppHost));
 
 		this.mainTrayIcon = new System.Windows.Forms.NotifyIcon(this.components);
 
@@ -478,7 +478,7 @@ public sealed class AppHost : Form
 
 		this.trayMenuItemEdit = new System.Windows.Forms.ToolStripMenuItem();
 
-		this.trayMenuItemShowSetting = new System.Windows.Forms.ToolStripSeparator();
+		this.traySeparatorEdit = new System.Windows.Forms.ToolStripSeparator();
 
 		this.mainShowConfigCommand = new System.Windows.Forms.ToolStripMenuItem();
 
@@ -492,19 +492,18 @@ public sealed class AppHost : Form
 		SuspendLayout();
 
 		mainTrayIcon.ContextMenuStrip = this.trayMenu;
-		mainTrayIcon.Icon = ((System.Drawing.Icon)(TComponentResourceManager.GetObject("mainTrayIcon.Icon")));
+		mainTrayIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("mainTrayIcon.Icon")));
 		mainTrayIcon.Text = "Amethyst";
 		mainTrayIcon.Visible = true;
 		mainTrayIcon.DoubleClick += new System.EventHandler(mainTrayIcon_DoubleClick);
-		ToolStripItemCollection TToolStripItemCollection = trayMenu.Items;
 		ToolStripItem[] items = new ToolStripItem[] {
 																	   this.trayMenuItemEdit, 
-																	   this.trayMenuItemShowSetting, 
+																	   this.traySeparatorEdit, 
 																	   this.mainShowConfigCommand, 
 																	   this.trayMenuItemAbout, 
 																	   this.traySeparatorExit, 
 																	   this.trayMenuItemExit};
-		TToolStripItemCollection.AddRange(items);
+		trayMenu.Items.AddRange(items);
 		trayMenu.Name = "trayMenu";
 		trayMenu.Size = new System.Drawing.Size(188, 126);
 
@@ -514,8 +513,8 @@ public sealed class AppHost : Form
 		trayMenuItemEdit.Size = new System.Drawing.Size(187, 22);
 		trayMenuItemEdit.Text = "设置(&Edit)";
 		trayMenuItemEdit.Click += new System.EventHandler(trayMenuItemEdit_Click);
-		trayMenuItemShowSetting.Name = "trayMenuItemShowSetting";
-		trayMenuItemShowSetting.Size = new System.Drawing.Size(184, 6);
+		traySeparatorEdit.Name = "traySeparatorEdit";
+		traySeparatorEdit.Size = new System.Drawing.Size(184, 6);
 
 		mainShowConfigCommand.Image = ImageResources.GetBitmap15();
 
@@ -565,9 +564,9 @@ public sealed class AppHost : Form
 
 	private TileNode launchNode;
 
-	private PopupTip m_editor;
+	private PopupTip popupTip;
 
-	private bool isOut;
+	private bool isOverlayOpen;
 
 	private bool isLaunching;
 
@@ -581,7 +580,7 @@ public sealed class AppHost : Form
 
 	private bool isChordActive;
 
-	private bool alt_is_down;
+	private bool isLaunchBlocked;
 
 	private bool isError;
 

@@ -57,15 +57,15 @@ public sealed class AppHost : Form
 	}
 
 	/// <summary>
-	/// When topmost is set, selection lasts only while the chord is held: releasing any chord key
-	/// ends it. Arrow flags are cleared so the next press moves again.
+	/// When closeOnRelease is set, selection lasts only while the chord is held: releasing any
+	/// chord key ends it. Arrow flags are cleared so the next press moves again.
 	/// </summary>
 	private void AppHost_KeyUp(Keys key, ref bool handled)
 	{
 		bool wasActive = this.isChordActive;
 		this.pressedKeys.Remove(key);
 		handled = false;
-		if (AppHost.Manager.topmost)
+		if (AppHost.Manager.closeOnRelease)
 		{
 			this.isChordActive = AppHost.Manager.keys.MatchesChord(this.pressedKeys);
 			if (!this.isChordActive && wasActive)
@@ -98,14 +98,14 @@ public sealed class AppHost : Form
 	/// </summary>
 	private void AppHost_KeyDown(Keys key, ref bool handled)
 	{
-		bool selectionOpen = !AppHost.Manager.topmost && this.isOverlayOpen;
+		bool selectionOpen = !AppHost.Manager.closeOnRelease && this.isOverlayOpen;
 		bool wasActive = this.isChordActive;
 		int count = this.pressedKeys.Count;
 		this.pressedKeys[key] = true;
 		handled = false;
 		bool isNewKey = this.pressedKeys.Count > count;
-		// When topmost is not set, the overlay stays open after the chord is released. Pressing
-		// the full chord again with exactly the required key count closes it.
+		// When closeOnRelease is not set, the overlay stays open after the chord is released.
+		// Pressing the full chord again with exactly the required key count closes it.
 		if (selectionOpen)
 		{
 			this.isChordActive = true;
@@ -267,9 +267,9 @@ public sealed class AppHost : Form
 	{
 		if (this.isOverlayOpen)
 		{
-			// With sound and topmost set, releasing the chord launches the highlighted tile.
-			// Passing false skips the settings dialog when root is highlighted.
-			if (AppHost.Manager.sound && !this.isLaunching && AppHost.Manager.topmost)
+			// With launchOnRelease and closeOnRelease set, releasing the chord launches the
+			// highlighted tile. Passing false skips the settings dialog when root is highlighted.
+			if (AppHost.Manager.launchOnRelease && !this.isLaunching && AppHost.Manager.closeOnRelease)
 			{
 				this.Launch(false, Keys.None);
 			}

@@ -60,7 +60,7 @@ partial class OptionsForm {
       this.optionsPage = new System.Windows.Forms.TabPage();
       this.optionsGroup = new System.Windows.Forms.GroupBox();
       this.shadowCheck = new System.Windows.Forms.CheckBox();
-      this.topmostCheck = new System.Windows.Forms.CheckBox();
+      this.closeOnReleaseCheck = new System.Windows.Forms.CheckBox();
       this.methodGroup = new System.Windows.Forms.GroupBox();
       this.shortcutLabel = new System.Windows.Forms.Label();
       this.shortcutBox = new System.Windows.Forms.TextBox();
@@ -71,9 +71,9 @@ partial class OptionsForm {
       this.methodLabel = new System.Windows.Forms.Label();
       this.methodCombo = new System.Windows.Forms.ComboBox();
       this.rebuildButton = new System.Windows.Forms.Button();
-      this.soundCheck = new System.Windows.Forms.CheckBox();
+      this.launchOnReleaseCheck = new System.Windows.Forms.CheckBox();
       this.animateCheck = new System.Windows.Forms.CheckBox();
-      this.showTitleCheck = new System.Windows.Forms.CheckBox();
+      this.fillTitleFromPathCheck = new System.Windows.Forms.CheckBox();
       this.defaultViewGroup = new System.Windows.Forms.GroupBox();
       this.mapDefaultRadio = new System.Windows.Forms.RadioButton();
       this.hierarchyDefaultRadio = new System.Windows.Forms.RadioButton();
@@ -474,12 +474,12 @@ partial class OptionsForm {
       // optionsGroup
       // 
       this.optionsGroup.Controls.Add(this.shadowCheck);
-      this.optionsGroup.Controls.Add(this.topmostCheck);
+      this.optionsGroup.Controls.Add(this.closeOnReleaseCheck);
       this.optionsGroup.Controls.Add(this.methodGroup);
       this.optionsGroup.Controls.Add(this.rebuildButton);
-      this.optionsGroup.Controls.Add(this.soundCheck);
+      this.optionsGroup.Controls.Add(this.launchOnReleaseCheck);
       this.optionsGroup.Controls.Add(this.animateCheck);
-      this.optionsGroup.Controls.Add(this.showTitleCheck);
+      this.optionsGroup.Controls.Add(this.fillTitleFromPathCheck);
       this.optionsGroup.Controls.Add(this.defaultViewGroup);
       this.optionsGroup.Controls.Add(this.startupCheck);
       this.optionsGroup.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -500,18 +500,18 @@ partial class OptionsForm {
       this.shadowCheck.Text = "Show Hidden";
       this.shadowCheck.UseVisualStyleBackColor = true;
       // 
-      // topmostCheck
+      // closeOnReleaseCheck
       // 
-      this.topmostCheck.AutoSize = true;
-      this.topmostCheck.Checked = true;
-      this.topmostCheck.CheckState = System.Windows.Forms.CheckState.Checked;
-      this.topmostCheck.Location = new System.Drawing.Point(27, 118);
-      this.topmostCheck.Name = "topmostCheck";
-      this.topmostCheck.Size = new System.Drawing.Size(210, 16);
-      this.topmostCheck.TabIndex = 7;
-      this.topmostCheck.Text = "Save and Restore Configuration on Start";
-      this.topmostCheck.UseVisualStyleBackColor = true;
-      this.topmostCheck.CheckedChanged += new System.EventHandler(this.OnRestoreConfigChanged);
+      this.closeOnReleaseCheck.AutoSize = true;
+      this.closeOnReleaseCheck.Checked = true;
+      this.closeOnReleaseCheck.CheckState = System.Windows.Forms.CheckState.Checked;
+      this.closeOnReleaseCheck.Location = new System.Drawing.Point(27, 118);
+      this.closeOnReleaseCheck.Name = "closeOnReleaseCheck";
+      this.closeOnReleaseCheck.Size = new System.Drawing.Size(210, 16);
+      this.closeOnReleaseCheck.TabIndex = 7;
+      this.closeOnReleaseCheck.Text = "Save and Restore Configuration on Start";
+      this.closeOnReleaseCheck.UseVisualStyleBackColor = true;
+      this.closeOnReleaseCheck.CheckedChanged += new System.EventHandler(this.OnRestoreConfigChanged);
       // 
       // methodGroup
       // 
@@ -625,15 +625,15 @@ partial class OptionsForm {
       this.rebuildButton.UseVisualStyleBackColor = true;
       this.rebuildButton.Click += new System.EventHandler(this.OnQuitClick);
       // 
-      // soundCheck
+      // launchOnReleaseCheck
       // 
-      this.soundCheck.AutoSize = true;
-      this.soundCheck.Location = new System.Drawing.Point(27, 96);
-      this.soundCheck.Name = "soundCheck";
-      this.soundCheck.Size = new System.Drawing.Size(191, 16);
-      this.soundCheck.TabIndex = 4;
-      this.soundCheck.Text = "Save and Restore Notes on Start";
-      this.soundCheck.UseVisualStyleBackColor = true;
+      this.launchOnReleaseCheck.AutoSize = true;
+      this.launchOnReleaseCheck.Location = new System.Drawing.Point(27, 96);
+      this.launchOnReleaseCheck.Name = "launchOnReleaseCheck";
+      this.launchOnReleaseCheck.Size = new System.Drawing.Size(191, 16);
+      this.launchOnReleaseCheck.TabIndex = 4;
+      this.launchOnReleaseCheck.Text = "Save and Restore Notes on Start";
+      this.launchOnReleaseCheck.UseVisualStyleBackColor = true;
       // 
       // animateCheck
       // 
@@ -647,17 +647,17 @@ partial class OptionsForm {
       this.animateCheck.Text = "Always open in edit mode (no preview)";
       this.animateCheck.UseVisualStyleBackColor = true;
       // 
-      // showTitleCheck
+      // fillTitleFromPathCheck
       // 
-      this.showTitleCheck.AutoSize = true;
-      this.showTitleCheck.Checked = true;
-      this.showTitleCheck.CheckState = System.Windows.Forms.CheckState.Checked;
-      this.showTitleCheck.Location = new System.Drawing.Point(27, 52);
-      this.showTitleCheck.Name = "showTitleCheck";
-      this.showTitleCheck.Size = new System.Drawing.Size(156, 16);
-      this.showTitleCheck.TabIndex = 2;
-      this.showTitleCheck.Text = "Sort favorites alphabetically";
-      this.showTitleCheck.UseVisualStyleBackColor = true;
+      this.fillTitleFromPathCheck.AutoSize = true;
+      this.fillTitleFromPathCheck.Checked = true;
+      this.fillTitleFromPathCheck.CheckState = System.Windows.Forms.CheckState.Checked;
+      this.fillTitleFromPathCheck.Location = new System.Drawing.Point(27, 52);
+      this.fillTitleFromPathCheck.Name = "fillTitleFromPathCheck";
+      this.fillTitleFromPathCheck.Size = new System.Drawing.Size(156, 16);
+      this.fillTitleFromPathCheck.TabIndex = 2;
+      this.fillTitleFromPathCheck.Text = "Sort favorites alphabetically";
+      this.fillTitleFromPathCheck.UseVisualStyleBackColor = true;
       // 
       // defaultViewGroup
       // 
@@ -924,7 +924,7 @@ partial class OptionsForm {
     private SuppressingListView keyList;
     private System.Windows.Forms.ColumnHeader soundColumn;
     private System.Windows.Forms.ColumnHeader mappingColumn;
-    private System.Windows.Forms.CheckBox showTitleCheck;
+    private System.Windows.Forms.CheckBox fillTitleFromPathCheck;
     private System.Windows.Forms.Button addButton;
     private System.Windows.Forms.Button clearButton;
     private System.Windows.Forms.CheckBox animateCheck;
@@ -935,7 +935,7 @@ partial class OptionsForm {
     private System.Windows.Forms.FolderBrowserDialog folderDialog;
     private System.Windows.Forms.OpenFileDialog fileDialog;
     private System.Windows.Forms.ImageList baseImages;
-    private System.Windows.Forms.CheckBox soundCheck;
+    private System.Windows.Forms.CheckBox launchOnReleaseCheck;
     private System.Windows.Forms.Button infoButton;
     private System.Windows.Forms.ToolTip toolTip;
     private System.Windows.Forms.Button rebuildButton;
@@ -959,7 +959,7 @@ partial class OptionsForm {
     private System.Windows.Forms.CheckBox shiftCheck;
     private System.Windows.Forms.Label shortcutLabel;
     private System.Windows.Forms.TextBox shortcutBox;
-    private System.Windows.Forms.CheckBox topmostCheck;
+    private System.Windows.Forms.CheckBox closeOnReleaseCheck;
     private System.Windows.Forms.CheckBox shadowCheck;
     private System.Windows.Forms.Label colorLabel;
     private System.Windows.Forms.ComboBox colorCombo;

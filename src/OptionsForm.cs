@@ -152,11 +152,11 @@ public sealed partial class OptionsForm : Form {
             }
         }
 
-        AppHost.Manager.enabled = startupCheck.Checked;
-        AppHost.Manager.showTitle = showTitleCheck.Checked;
+        AppHost.Manager.runAtStartup = startupCheck.Checked;
+        AppHost.Manager.fillTitleFromPath = fillTitleFromPathCheck.Checked;
         AppHost.Manager.animate = animateCheck.Checked;
-        AppHost.Manager.sound = soundCheck.Checked;
-        AppHost.Manager.topmost = topmostCheck.Checked;
+        AppHost.Manager.launchOnRelease = launchOnReleaseCheck.Checked;
+        AppHost.Manager.closeOnRelease = closeOnReleaseCheck.Checked;
         AppHost.Manager.shadow = shadowCheck.Checked;
 
         AppHost.Manager.keys.SetMode(methodCombo.SelectedIndex);
@@ -177,13 +177,13 @@ public sealed partial class OptionsForm : Form {
             }
         }
 
-        // delay holds the default view: 0 for the hierarchy radio, 1 for the map radio.
+        // defaultView is 0 for the hierarchy radio and 1 for the map radio.
         // OptionsForm_Load reads it back the same way.
         if (hierarchyDefaultRadio.Checked) {
-            AppHost.Manager.delay = 0;
+            AppHost.Manager.defaultView = 0;
         }
         else if (mapDefaultRadio.Checked) {
-            AppHost.Manager.delay = 1;
+            AppHost.Manager.defaultView = 1;
         }
 
         AppHost.Manager.Save("Amethyst.cfg");
@@ -200,15 +200,15 @@ public sealed partial class OptionsForm : Form {
     }
 
     void OptionsForm_Load(object sender, EventArgs e) {
-        startupCheck.Checked = AppHost.Manager.enabled;
-        showTitleCheck.Checked = AppHost.Manager.showTitle;
+        startupCheck.Checked = AppHost.Manager.runAtStartup;
+        fillTitleFromPathCheck.Checked = AppHost.Manager.fillTitleFromPath;
         animateCheck.Checked = AppHost.Manager.animate;
-        soundCheck.Checked = AppHost.Manager.sound;
+        launchOnReleaseCheck.Checked = AppHost.Manager.launchOnRelease;
 
         shiftCheck.Checked = AppHost.Manager.keys.requiresShift;
         ctrlCheck.Checked = AppHost.Manager.keys.requiresControl;
         altCheck.Checked = AppHost.Manager.keys.requiresAlt;
-        topmostCheck.Checked = AppHost.Manager.topmost;
+        closeOnReleaseCheck.Checked = AppHost.Manager.closeOnRelease;
         shadowCheck.Checked = AppHost.Manager.shadow;
 
         // loadingMethod stops OnMethodChanged from running while the stored method is restored.
@@ -220,8 +220,9 @@ public sealed partial class OptionsForm : Form {
         UpdateMethodLayout();
         ShowShortcutKey(AppHost.Manager.keys.key);
 
-        // A delay other than 0 or 1 leaves both radios and the view tab as the designer set them.
-        switch (AppHost.Manager.delay) {
+        // A defaultView other than 0 or 1 leaves both radios and the view tab as the designer set
+        // them.
+        switch (AppHost.Manager.defaultView) {
             case 0: {
                     hierarchyDefaultRadio.Checked = true;
                     viewTabs.SelectedIndex = 0;
@@ -1473,7 +1474,7 @@ public sealed partial class OptionsForm : Form {
 
         pathBox.Text = path;
 
-        if (AppHost.Manager.showTitle && titleBox.Text == string.Empty) {
+        if (AppHost.Manager.fillTitleFromPath && titleBox.Text == string.Empty) {
             if (File.Exists(path)) {
                 titleBox.Text = Path.GetFileNameWithoutExtension(path);
             }
@@ -1491,7 +1492,7 @@ public sealed partial class OptionsForm : Form {
 
         pathBox.Text = path;
 
-        if (AppHost.Manager.showTitle && titleBox.Text == string.Empty) {
+        if (AppHost.Manager.fillTitleFromPath && titleBox.Text == string.Empty) {
             if (File.Exists(path)) {
                 titleBox.Text = Path.GetFileNameWithoutExtension(path);
             }
@@ -1647,7 +1648,7 @@ public sealed partial class OptionsForm : Form {
 
     void OnRestoreConfigChanged(object sender, EventArgs e) {
         // The notes option is available only while restoring configuration on start is ticked.
-        soundCheck.Enabled = topmostCheck.Checked;
+        launchOnReleaseCheck.Enabled = closeOnReleaseCheck.Checked;
     }
 
     void DrawColorItem(object sender, DrawItemEventArgs e) {

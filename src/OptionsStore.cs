@@ -10,13 +10,13 @@ using System.IO;
 */
 public sealed class OptionsStore
 {
-    private TileController m_status;
+    private TileController m_controller;
     private AppHost m_owner;
 
-    public OptionsStore(TileController status, AppHost owner)
+    public OptionsStore(TileController controller, AppHost owner)
     {
-        m_status    = status;
-        m_owner     = owner;
+        m_controller = controller;
+        m_owner      = owner;
     }
 
     #region 静态变量
@@ -102,13 +102,13 @@ public sealed class OptionsStore
     {
         BlankForm base_panel = new BlankForm();
         base_panel.Owner = m_owner;
-        m_status.ActiveNode = new TileNode(base_panel,
+        m_controller.ActiveNode = new TileNode(base_panel,
             (System.Windows.Forms.SystemInformation.WorkingArea.Width - 46) / 2,
             (System.Windows.Forms.SystemInformation.WorkingArea.Height - 46) / 2,  
             Corner.Center, 0);
-        m_status.RootNode = m_status.ActiveNode;
-        m_status.RootNode.DisplayName = "Amethyst";
-        m_status.PendingNodes.Add(m_status.ActiveNode);
+        m_controller.RootNode = m_controller.ActiveNode;
+        m_controller.RootNode.DisplayName = "Amethyst";
+        m_controller.PendingNodes.Add(m_controller.ActiveNode);
         bool result = true;
 
         try
@@ -119,7 +119,7 @@ public sealed class OptionsStore
 
             foreach (XmlNode state in profile["States"].ChildNodes)
             {
-                result &= loadState(state, m_status.ActiveNode);
+                result &= loadState(state, m_controller.ActiveNode);
             }
         }
         catch
@@ -136,12 +136,12 @@ public sealed class OptionsStore
         // Each setting is read from the element of the same name, and a missing element throws.
         // The element names do not match the fields they set; Save writes the same pairs, so the
         // two must change together.
-        enabled = ReadBool(item, "setting_UseImePrompt", true);
-        showTitle = ReadBool(item, "setting_UseAlwaysActive", true);
+        runAtStartup = ReadBool(item, "setting_UseImePrompt", true);
+        fillTitleFromPath = ReadBool(item, "setting_UseAlwaysActive", true);
         animate = ReadBool(item, "setting_UseAutoIdentify", true);
-        delay = ReadInt(item, "setting_Level", 0);
-        sound = ReadBool(item, "setting_UseVisualCue", true);
-        topmost = ReadBool(item, "setting_UseForceExeResources", true);
+        defaultView = ReadInt(item, "setting_Level", 0);
+        launchOnRelease = ReadBool(item, "setting_UseVisualCue", true);
+        closeOnRelease = ReadBool(item, "setting_UseForceExeResources", true);
         shadow = ReadBool(item, "setting_UseAnimatedResults", true);
 
         keys.LoadFromXml(item["WindowsShortcutSettings"]);
@@ -155,14 +155,14 @@ public sealed class OptionsStore
     private bool loadState(XmlNode item, TileNode parentState)
     {
         bool result = true;
-        int x = -1, y = 0;
+        int status = -1, effect = 0;
         string shortcut = string.Empty;
         string location = string.Empty;
         Keys hotkey = Keys.None;
-        int effect = 0;
+        int keyCode = 0;
         Dictionary<Keys, string> argument = new Dictionary<Keys, string>();
 
-        if (!int.TryParse(item.Attributes["status"].Value, out x))
+        if (!int.TryParse(item.Attributes["status"].Value, out status))
         {
             MessageBox.Show(Shortcuts.configure_status_error, Shortcuts.error_title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             return false;
@@ -170,20 +170,20 @@ public sealed class OptionsStore
 
         // The status is the child slot under the parent, 0 to 3, and also becomes the tile's
         // corner.
-        if (x < 0 || 3 < x)
+        if (status < 0 || 3 < status)
         {
             MessageBox.Show(Shortcuts.configure_status_error, Shortcuts.error_title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             return false;
         }
 
-        if(!int.TryParse(item.Attributes["effect"].Value, out y))
+        if(!int.TryParse(item.Attributes["effect"].Value, out effect))
         {
             MessageBox.Show(Shortcuts.configure_effect_error, Shortcuts.error_title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             return false;
         }
 
         // The effect is 0 to 7, one for each of the eight colour slots.
-        if (y < 0 || 7 < y)
+        if (effect < 0 || 7 < effect)
         {
             MessageBox.Show(Shortcuts.configure_effect_error, Shortcuts.error_title, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             return false;
@@ -208,11 +208,11 @@ public sealed class OptionsStore
                         {
                             case "key":
                                 // A non-numeric key becomes 0, Keys.None, which Save drops.
-                                if (!int.TryParse(attribute.Value.Trim(), out effect))
+                                if (!int.TryParse(attribute.Value.Trim(), out keyCode))
                                 {
-                                    effect = 0;
+                                    keyCode = 0;
                                 }
-                                hotkey = (Keys)effect;
+                                hotkey = (Keys)keyCode;
                                 break;
                         }
                     }
@@ -245,14 +245,14 @@ public sealed class OptionsStore
             }
         }
 
-        TileNode state = new TileNode(new ImageForm(), parentState, (Corner)x, y);
+        TileNode state = new TileNode(new ImageForm(), parentState, (Corner)status, effect);
         state.Form.Owner = m_owner;
         state.SetIcon(location);
         state.DisplayName = shortcut;
 
         // A later sibling with the same status replaces the earlier one in this slot.
-        parentState.Children[x] = state;
-        m_status.PendingNodes.Add(state);
+        parentState.Children[status] = state;
+        m_controller.PendingNodes.Add(state);
         state.KeyMap = new Dictionary<Keys, string>(argument);
 
         // Children are loaded only after this tile is made, since they need it as their parent.
@@ -279,10 +279,10 @@ public sealed class OptionsStore
 
         save_Preferences(document, profile);
 
-        if (m_status.RootNode != null)
+        if (m_controller.RootNode != null)
         {
             // The root itself is not saved; only its subtree is, and Load rebuilds the root.
-            foreach (TileNode state in m_status.RootNode.Children)
+            foreach (TileNode state in m_controller.RootNode.Children)
             {
                 if (state != null)
                 {
@@ -354,11 +354,11 @@ public sealed class OptionsStore
         XmlElement preferences_node = document.CreateElement("Preferences");
 
         XmlElement node_setting_UseImePrompt = document.CreateElement("setting_UseImePrompt");
-        node_setting_UseImePrompt.InnerText = enabled.ToString();
+        node_setting_UseImePrompt.InnerText = runAtStartup.ToString();
         preferences_node.AppendChild(node_setting_UseImePrompt);
 
         XmlElement node_setting_UseAlwaysActive = document.CreateElement("setting_UseAlwaysActive");
-        node_setting_UseAlwaysActive.InnerText = showTitle.ToString();
+        node_setting_UseAlwaysActive.InnerText = fillTitleFromPath.ToString();
         preferences_node.AppendChild(node_setting_UseAlwaysActive);
 
         XmlElement node_setting_UseAutoIdentify = document.CreateElement("setting_UseAutoIdentify");
@@ -366,15 +366,15 @@ public sealed class OptionsStore
         preferences_node.AppendChild(node_setting_UseAutoIdentify);
 
         XmlElement node_setting_Level = document.CreateElement("setting_Level");
-        node_setting_Level.InnerText = delay.ToString();
+        node_setting_Level.InnerText = defaultView.ToString();
         preferences_node.AppendChild(node_setting_Level);
 
         XmlElement node_setting_UseVisualCue = document.CreateElement("setting_UseVisualCue");
-        node_setting_UseVisualCue.InnerText = sound.ToString();
+        node_setting_UseVisualCue.InnerText = launchOnRelease.ToString();
         preferences_node.AppendChild(node_setting_UseVisualCue);
 
         XmlElement node_setting_UseForceExeResources = document.CreateElement("setting_UseForceExeResources");
-        node_setting_UseForceExeResources.InnerText = topmost.ToString();
+        node_setting_UseForceExeResources.InnerText = closeOnRelease.ToString();
         preferences_node.AppendChild(node_setting_UseForceExeResources);
 
         XmlElement node_setting_UseAnimatedResults = document.CreateElement("setting_UseAnimatedResults");
@@ -415,8 +415,8 @@ public sealed class OptionsStore
         preferences_node.AppendChild(node_setting_UseAutoIdentify);
 
         XmlElement node_setting_Level = document.CreateElement("setting_Level");
-        // setting_Level is written as an enum name here, but ReadInt cannot parse a name, so delay
-        // falls back to 0 on load.
+        // setting_Level is written as an enum name here, but ReadInt cannot parse a name, so
+        // defaultView falls back to 0 on load.
         node_setting_Level.InnerText = Level.Normal.ToString();
         preferences_node.AppendChild(node_setting_Level);
 
@@ -440,19 +440,19 @@ public sealed class OptionsStore
         document.Save(file);
     }
 
-    public bool enabled = false;
+    public bool runAtStartup = false;
 
-    public bool showTitle = true;
+    public bool fillTitleFromPath = true;
 
     public bool animate = true;
 
-    public int delay = 0;
+    public int defaultView = 0;
 
-    public bool sound = true;
+    public bool launchOnRelease = true;
 
     public KeyMap keys = new KeyMap(0);
 
-    public bool topmost = true;
+    public bool closeOnRelease = true;
 
     public bool shadow = true;
 

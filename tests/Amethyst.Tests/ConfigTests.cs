@@ -243,6 +243,6 @@ public class ConfigTests
     }
 
     static TileNode RootOf(OptionsStore store) {
-        return ((TileController)TestHost.Get(store, "m_status")).RootNode;
+        return ((TileController)TestHost.Get(store, "m_controller")).RootNode;
     }
 }

@@ -178,7 +178,7 @@ public sealed class LaunchTile
 			return;
 		}
 		
-		int slot = Node.GetSlot();
+		int slot = Node.GetColorSlot();
 		ImageAttributes attributes = null;
 		if (_opacity < FadeSteps)
 		{

@@ -47,7 +47,7 @@ public sealed partial class OptionsForm : Form {
         // Setting SelectedIndex raises OnColorChanged. The flag makes that handler return early,
         // so loading a tile never writes its own colour back as an edit.
         updatingColor = true;
-        colorCombo.SelectedIndex = tile.Node.GetSlot();
+        colorCombo.SelectedIndex = tile.Node.GetColorSlot();
         updatingColor = false;
 
         if (tile.Parent == null) {
@@ -920,7 +920,7 @@ public sealed partial class OptionsForm : Form {
         pathBox.Text = data.IconPath;
 
         updatingColor = true;
-        colorCombo.SelectedIndex = data.GetSlot();
+        colorCombo.SelectedIndex = data.GetColorSlot();
         updatingColor = false;
 
         addButton.Text = "Add";
@@ -1172,7 +1172,7 @@ public sealed partial class OptionsForm : Form {
             }
         }
 
-        data.SetSlot(colorCombo.SelectedIndex);
+        data.SetColorSlot(colorCombo.SelectedIndex);
 
         // Only in map view is the map's selection the tile edited here.
         if (viewTabs.SelectedIndex == 1) {
@@ -1272,7 +1272,7 @@ public sealed partial class OptionsForm : Form {
         }
 
         node.Text = data.DisplayName;
-        data.SetSlot(colorCombo.SelectedIndex);
+        data.SetColorSlot(colorCombo.SelectedIndex);
 
         ShowNodeDetails(node);
     }
@@ -1710,7 +1710,7 @@ public sealed partial class OptionsForm : Form {
             return;
         }
 
-        data.SetSlot(colorCombo.SelectedIndex);
+        data.SetColorSlot(colorCombo.SelectedIndex);
         treeEditor.Invalidate();
     }
 

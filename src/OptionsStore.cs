@@ -108,7 +108,7 @@ public sealed class OptionsStore
             Corner.Center, 0);
         m_controller.RootNode = m_controller.ActiveNode;
         m_controller.RootNode.DisplayName = "Amethyst";
-        m_controller.PendingNodes.Add(m_controller.ActiveNode);
+        m_controller.AllNodes.Add(m_controller.ActiveNode);
         bool result = true;
 
         try
@@ -252,7 +252,7 @@ public sealed class OptionsStore
 
         // A later sibling with the same status replaces the earlier one in this slot.
         parentState.Children[status] = state;
-        m_controller.PendingNodes.Add(state);
+        m_controller.AllNodes.Add(state);
         state.KeyMap = new Dictionary<Keys, string>(argument);
 
         // Children are loaded only after this tile is made, since they need it as their parent.
@@ -305,7 +305,7 @@ public sealed class OptionsStore
         new_node.Attributes.Append(attribute_status);
 
         XmlAttribute attribute_effect = document.CreateAttribute("effect");
-        attribute_effect.Value = state.GetSlot().ToString();
+        attribute_effect.Value = state.GetColorSlot().ToString();
         new_node.Attributes.Append(attribute_effect);
 
         XmlElement node_shortcut = document.CreateElement("Shortcut");

@@ -6,9 +6,9 @@ using System.Windows.Forms;
 public sealed class PopupTip : Form
 {
     private double m_opacity;
-    private bool m_right;
+    private bool m_shown;
     private string m_text = string.Empty;
-    private int m_type;
+    private int m_colorSlot;
     private System.ComponentModel.IContainer m_components;
     private MultimediaTimer m_timer;
 
@@ -19,8 +19,8 @@ public sealed class PopupTip : Form
     }
 
     /// <summary>
-    /// Paints the tip with the fill and border colours of the tile's slot, so a slot outside the
-    /// colour tables throws here.
+    /// Paints the tip with the fill and border colours of the tile's colour slot, so a slot
+    /// outside the colour tables throws here.
     /// </summary>
     private void paint(object sender, PaintEventArgs e)
     {
@@ -31,11 +31,11 @@ public sealed class PopupTip : Form
         rect.Width -= 1;
         rect.Height -= 1;
 
-        using (Brush brush = new SolidBrush(OptionsStore.brushColors[m_type]))
+        using (Brush brush = new SolidBrush(OptionsStore.brushColors[m_colorSlot]))
         {
             g.FillRectangle(brush, ClientRectangle);
         }
-        using (Pen pen = new Pen(OptionsStore.penColors[m_type]))
+        using (Pen pen = new Pen(OptionsStore.penColors[m_colorSlot]))
         {
             g.DrawRectangle(pen, rect);
         }
@@ -52,7 +52,7 @@ public sealed class PopupTip : Form
         int left = state.Form.Left + 5;
         int top = state.Form.Top - 5;
         int width = 0;
-        m_type = state.GetSlot();
+        m_colorSlot = state.GetColorSlot();
 
         // A blank or whitespace name shows a placeholder text instead of an empty tip.
         if (state.DisplayName.Trim() == string.Empty)
@@ -101,14 +101,14 @@ public sealed class PopupTip : Form
         }
         
         Width = width;
-        // m_right records whether the tip is showing or fading in; a second call while shown skips
+        // m_shown records whether the tip is showing or fading in; a second call while shown skips
         // the fade and repaints at full opacity.
-        if (!m_right)
+        if (!m_shown)
         {
             Opacity = 0;
             m_opacity = 0;
             Visible = true;
-            m_right = true;
+            m_shown = true;
             m_timer.Start();
         }
         else
@@ -126,7 +126,7 @@ public sealed class PopupTip : Form
     /// </summary>
     public new void Hide()
     {
-        m_right = false;
+        m_shown = false;
         m_timer.Start();
     }
 
@@ -136,7 +136,7 @@ public sealed class PopupTip : Form
     /// </summary>
     private void timerElapsed(object sender, System.EventArgs e)
     {
-        if (m_right)
+        if (m_shown)
         {
             m_opacity += 0.1;
         }

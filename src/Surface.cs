@@ -32,14 +32,14 @@ public sealed class Surface : Control
 	protected override void OnPaint(PaintEventArgs e)
 	{
 		Rectangle rect = this.ClientRectangle;
-		using (Brush brush = new SolidBrush(OptionsStore.brushColors[this.slot]))
+		using (Brush brush = new SolidBrush(OptionsStore.brushColors[this.colorSlot]))
 		{
 			e.Graphics.FillRectangle(brush, rect);
 		}
-		e.Graphics.DrawImage(OptionsStore.icons[this.slot], rect);
+		e.Graphics.DrawImage(OptionsStore.icons[this.colorSlot], rect);
 		rect.Width -= 1;
 		rect.Height -= 1;
-		using (Pen pen = new Pen(OptionsStore.penColors[this.slot]))
+		using (Pen pen = new Pen(OptionsStore.penColors[this.colorSlot]))
 		{
 			e.Graphics.DrawRectangle(pen, rect);
 		}
@@ -51,5 +51,5 @@ public sealed class Surface : Control
 
 	private Bitmap image;
 
-	internal int slot;
+	internal int colorSlot;
 }

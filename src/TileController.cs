@@ -47,7 +47,7 @@ public sealed class TileController
 				shown.Add(child);
 			}
 		}
-		foreach (TileNode node in this.PendingNodes)
+		foreach (TileNode node in this.AllNodes)
 		{
 			if (!shown.Contains(node))
 			{
@@ -66,7 +66,7 @@ public sealed class TileController
 	/// </summary>
 	public void ResetToRoot()
 	{
-		foreach (TileNode node in this.PendingNodes)
+		foreach (TileNode node in this.AllNodes)
 		{
 			node.Form.Hide();
 		}
@@ -79,5 +79,5 @@ public sealed class TileController
 
 	public TileNode ActiveNode;
 
-	public List<TileNode> PendingNodes = new List<TileNode>();
+	public List<TileNode> AllNodes = new List<TileNode>();
 }

@@ -12,18 +12,18 @@ public sealed class TileNode
 	/// <summary>
 	/// The root tile, placed at x, y.
 	/// </summary>
-	public TileNode(BlankForm form, int x, int y, Corner direction, int slot)
+	public TileNode(BlankForm form, int x, int y, Corner direction, int colorSlot)
 	{
 		this.Form = form;
 		this.Direction = direction;
 		this.Form.Location = new Point(x, y);
-		this.SetSlot(slot);
+		this.SetColorSlot(colorSlot);
 	}
 
 	/// <summary>
 	/// A child tile, placed 52 px from its parent on the side that direction names.
 	/// </summary>
-	public TileNode(ImageForm form, TileNode parent, Corner direction, int slot)
+	public TileNode(ImageForm form, TileNode parent, Corner direction, int colorSlot)
 	{
 		this.Form = form;
 		this.Parent = parent;
@@ -45,20 +45,20 @@ public sealed class TileNode
 			break;
 		}
 		this.Form.Location = location;
-		this.SetSlot(slot);
+		this.SetColorSlot(colorSlot);
 	}
 
 	/// <summary>
 	/// The colour slot, an index into OptionsStore's colour tables.
 	/// </summary>
-	public int GetSlot()
+	public int GetColorSlot()
 	{
-		return this.Form.Surface.slot;
+		return this.Form.Surface.colorSlot;
 	}
 
-	public void SetSlot(int slot)
+	public void SetColorSlot(int colorSlot)
 	{
-		this.Form.Surface.slot = slot;
+		this.Form.Surface.colorSlot = colorSlot;
 		this.Form.Surface.Redraw();
 	}
 

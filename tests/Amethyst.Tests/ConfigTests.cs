@@ -110,9 +110,9 @@ public class ConfigTests
             Assert.Equal(3, keys.GetRequiredKeyCount());
 
             TileNode tools = RootOf(store).Children[0];
-            Assert.Equal(new object[] { "Tools", tool, Corner.Top, 2, "-k", "-a" }, new object[] { tools.DisplayName, tools.IconPath, tools.Direction, tools.GetSlot(), tools.KeyMap[Keys.Return], tools.KeyMap[Keys.A] });
+            Assert.Equal(new object[] { "Tools", tool, Corner.Top, 2, "-k", "-a" }, new object[] { tools.DisplayName, tools.IconPath, tools.Direction, tools.GetColorSlot(), tools.KeyMap[Keys.Return], tools.KeyMap[Keys.A] });
             TileNode games = tools.Children[1];
-            Assert.Equal(new object[] { "game", game, Corner.Left, 5, tools }, new object[] { games.DisplayName, games.IconPath, games.Direction, games.GetSlot(), games.Parent });
+            Assert.Equal(new object[] { "game", game, Corner.Left, 5, tools }, new object[] { games.DisplayName, games.IconPath, games.Direction, games.GetColorSlot(), games.Parent });
         }
     }
 
@@ -138,7 +138,7 @@ public class ConfigTests
                 TestHost.Call(form, "OnAddClick", null, System.EventArgs.Empty);
 
                 TileNode editor = test.Host.Controller.RootNode.Children[3];
-                Assert.Equal(new object[] { "Editor", path, Corner.Right, 4 }, new object[] { editor.DisplayName, editor.IconPath, editor.Direction, editor.GetSlot() });
+                Assert.Equal(new object[] { "Editor", path, Corner.Right, 4 }, new object[] { editor.DisplayName, editor.IconPath, editor.Direction, editor.GetColorSlot() });
                 Assert.Equal(new Dictionary<Keys, string> { { Keys.Return, "--new" }, { Keys.B, "--blank" } }, editor.KeyMap);
 
                 // Add again on the filled tile after deleting the B row: the map loses B.

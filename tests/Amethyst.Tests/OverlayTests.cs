@@ -63,7 +63,7 @@ public class OverlayTests
 
     static string Shown(TileController controller) {
         string shown = "";
-        foreach (TileNode node in controller.PendingNodes) {
+        foreach (TileNode node in controller.AllNodes) {
             if (node.Form.Visible) {
                 shown += node.DisplayName + " ";
             }

@@ -114,7 +114,7 @@ public sealed class ShortcutWriter : IDisposable
 	{
 		this.shell_link_object = new ShortcutWriter.ShellLinkObject();
 		this.link_object = (ShortcutWriter.IShellLink)this.shell_link_object;
-		// Every instance starts with this description until SetDescription2 replaces it.
+		// Every instance starts with this description until SetDescription replaces it.
 		this.link_object.SetDescription("Shortcut Amethyst.exe Create by BrareFen");
 	}
 
@@ -123,14 +123,14 @@ public sealed class ShortcutWriter : IDisposable
 		Marshal.ReleaseComObject(this.link_object);
 	}
 
-	public void SetWorkingDirectory2(string directory)
+	public void SetWorkingDirectory(string directory)
 	{
 		// Marks the working directory as set explicitly so SaveTo keeps it.
-		this.m_changed = true;
+		this.m_workingDirectorySet = true;
 		this.link_object.SetWorkingDirectory(directory);
 	}
 
-	public string GetWorkingDirectory2()
+	public string GetWorkingDirectory()
 	{
 		// Getters read at most 260 characters into the buffer.
 		StringBuilder builder = new StringBuilder(260, 260);
@@ -138,12 +138,12 @@ public sealed class ShortcutWriter : IDisposable
 		return builder.ToString();
 	}
 
-	public void SetArguments2(string arguments)
+	public void SetArguments(string arguments)
 	{
 		this.link_object.SetArguments(arguments);
 	}
 
-	public string GetArguments2()
+	public string GetArguments()
 	{
 		StringBuilder builder = new StringBuilder(260, 260);
 		this.link_object.GetArguments(builder, builder.MaxCapacity);
@@ -162,14 +162,14 @@ public sealed class ShortcutWriter : IDisposable
 		this.link_object.SetIDList(idList);
 	}
 
-	public int GetHotkey2()
+	public int GetHotkey()
 	{
 		ushort hotkey = 0;
 		this.link_object.GetHotkey(out hotkey);
 		return hotkey;
 	}
 
-	public void SetHotkey2(int hotkey)
+	public void SetHotkey(int hotkey)
 	{
 		this.link_object.SetHotkey((ushort)hotkey);
 	}
@@ -186,26 +186,26 @@ public sealed class ShortcutWriter : IDisposable
 		this.link_object.SetShowCmd((int)showCommand);
 	}
 
-	public void SetDescription2(string description)
+	public void SetDescription(string description)
 	{
 		this.link_object.SetDescription(description);
 	}
 
-	public string GetDescription2()
+	public string GetDescription()
 	{
 		StringBuilder builder = new StringBuilder(260, 260);
 		this.link_object.GetDescription(builder, builder.MaxCapacity);
 		return builder.ToString();
 	}
 
-	public string GetIconLocation2(out int iconIndex)
+	public string GetIconLocation(out int iconIndex)
 	{
 		StringBuilder builder = new StringBuilder(260, 260);
 		this.link_object.GetIconLocation(builder, builder.MaxCapacity, out iconIndex);
 		return builder.ToString();
 	}
 
-	public void SetIconLocation2(string iconPath, int iconIndex)
+	public void SetIconLocation(string iconPath, int iconIndex)
 	{
 		this.link_object.SetIconLocation(iconPath, iconIndex);
 	}
@@ -216,7 +216,7 @@ public sealed class ShortcutWriter : IDisposable
 		{
 			// Without an explicit working directory, the target's folder is used. For example,
 			// target C:\Tools\app.exe gives C:\Tools.
-			if (!this.m_changed)
+			if (!this.m_workingDirectorySet)
 			{
 				this.link_object.SetWorkingDirectory(Path.GetDirectoryName(targetPath));
 			}
@@ -272,5 +272,5 @@ public sealed class ShortcutWriter : IDisposable
 
 	private ShortcutWriter.IShellLink link_object;
 
-	private bool m_changed;
+	private bool m_workingDirectorySet;
 }

@@ -111,26 +111,26 @@ public sealed class KeyMap
 		}
 	}
 
-	private bool m_ContainsKey(Dictionary<Keys, bool> pressedKeys, Keys key)
+	private bool ContainsKey(Dictionary<Keys, bool> pressedKeys, Keys key)
 	{
 		return pressedKeys.ContainsKey(key);
 	}
 
-	private bool m_ContainsCtrl(Dictionary<Keys, bool> pressedKeys)
+	private bool ContainsCtrl(Dictionary<Keys, bool> pressedKeys)
 	{
 		// Matches left, right and generic key codes plus the modifier flag value, in case any of
 		// these is the one recorded.
-		return this.m_ContainsKey(pressedKeys, Keys.LControlKey) || this.m_ContainsKey(pressedKeys, Keys.RControlKey) || this.m_ContainsKey(pressedKeys, Keys.Control) || this.m_ContainsKey(pressedKeys, Keys.ControlKey);
+		return this.ContainsKey(pressedKeys, Keys.LControlKey) || this.ContainsKey(pressedKeys, Keys.RControlKey) || this.ContainsKey(pressedKeys, Keys.Control) || this.ContainsKey(pressedKeys, Keys.ControlKey);
 	}
 
-	private bool m_ContainsShift(Dictionary<Keys, bool> pressedKeys)
+	private bool ContainsShift(Dictionary<Keys, bool> pressedKeys)
 	{
-		return this.m_ContainsKey(pressedKeys, Keys.LShiftKey) || this.m_ContainsKey(pressedKeys, Keys.RShiftKey) || this.m_ContainsKey(pressedKeys, Keys.Shift) || this.m_ContainsKey(pressedKeys, Keys.ShiftKey);
+		return this.ContainsKey(pressedKeys, Keys.LShiftKey) || this.ContainsKey(pressedKeys, Keys.RShiftKey) || this.ContainsKey(pressedKeys, Keys.Shift) || this.ContainsKey(pressedKeys, Keys.ShiftKey);
 	}
 
-	private bool m_ContainsAlt(Dictionary<Keys, bool> pressedKeys)
+	private bool ContainsAlt(Dictionary<Keys, bool> pressedKeys)
 	{
-		return this.m_ContainsKey(pressedKeys, Keys.Alt) || this.m_ContainsKey(pressedKeys, Keys.LMenu) || this.m_ContainsKey(pressedKeys, Keys.RMenu);
+		return this.ContainsKey(pressedKeys, Keys.Alt) || this.ContainsKey(pressedKeys, Keys.LMenu) || this.ContainsKey(pressedKeys, Keys.RMenu);
 	}
 
 	/// <summary>
@@ -142,17 +142,17 @@ public sealed class KeyMap
 		switch (this.mode)
 		{
 		case 0:
-			return (this.m_ContainsKey(pressedKeys, Keys.LWin) || this.m_ContainsKey(pressedKeys, Keys.RWin)) && this.m_ContainsKey(pressedKeys, Keys.Tab);
+			return (this.ContainsKey(pressedKeys, Keys.LWin) || this.ContainsKey(pressedKeys, Keys.RWin)) && this.ContainsKey(pressedKeys, Keys.Tab);
 		case 1:
-			return this.m_ContainsCtrl(pressedKeys) && this.m_ContainsShift(pressedKeys) && this.m_ContainsKey(pressedKeys, Keys.F7);
+			return this.ContainsCtrl(pressedKeys) && this.ContainsShift(pressedKeys) && this.ContainsKey(pressedKeys, Keys.F7);
 		case 2:
-			return this.m_ContainsAlt(pressedKeys) && this.m_ContainsKey(pressedKeys, Keys.Tab);
+			return this.ContainsAlt(pressedKeys) && this.ContainsKey(pressedKeys, Keys.Tab);
 		case 3:
-			return this.m_ContainsCtrl(pressedKeys) && this.m_ContainsAlt(pressedKeys) && this.m_ContainsKey(pressedKeys, Keys.Space);
+			return this.ContainsCtrl(pressedKeys) && this.ContainsAlt(pressedKeys) && this.ContainsKey(pressedKeys, Keys.Space);
 		case 4:
-			return this.m_ContainsCtrl(pressedKeys) && this.m_ContainsShift(pressedKeys) && this.m_ContainsKey(pressedKeys, Keys.Space);
+			return this.ContainsCtrl(pressedKeys) && this.ContainsShift(pressedKeys) && this.ContainsKey(pressedKeys, Keys.Space);
 		default:
-			return (!this.requiresControl || this.m_ContainsCtrl(pressedKeys)) && (!this.requiresShift || this.m_ContainsShift(pressedKeys)) && (!this.requiresAlt || this.m_ContainsAlt(pressedKeys)) && this.m_ContainsKey(pressedKeys, this.key);
+			return (!this.requiresControl || this.ContainsCtrl(pressedKeys)) && (!this.requiresShift || this.ContainsShift(pressedKeys)) && (!this.requiresAlt || this.ContainsAlt(pressedKeys)) && this.ContainsKey(pressedKeys, this.key);
 		}
 	}
 

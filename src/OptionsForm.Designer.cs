@@ -342,7 +342,7 @@ partial class OptionsForm {
       this.viewTabs.Size = new System.Drawing.Size(276, 298);
       this.viewTabs.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
       this.viewTabs.TabIndex = 0;
-      this.viewTabs.Selected += new System.Windows.Forms.TabControlEventHandler(this.Tab2_Selected);
+      this.viewTabs.Selected += new System.Windows.Forms.TabControlEventHandler(this.ViewTabs_Selected);
       // 
       // hierarchyPage
       // 
@@ -455,7 +455,7 @@ partial class OptionsForm {
       this.treeEditor.AllowDrop = true;
       this.treeEditor.Location = new System.Drawing.Point(0, 0);
       this.treeEditor.Name = "treeEditor";
-      this.treeEditor.SetProject(null);
+      this.treeEditor.SetOptionsForm(null);
       this.treeEditor.Size = new System.Drawing.Size(268, 268);
       this.treeEditor.TabIndex = 1;
       this.treeEditor.TabStop = false;

@@ -25,7 +25,7 @@ public sealed partial class OptionsForm : Form {
         InitializeComponent();
 
         host = owner;
-        treeEditor.SetProject(this);
+        treeEditor.SetOptionsForm(this);
 
         keyList.ListViewItemSorter = new ItemTagComparer();
 
@@ -313,7 +313,7 @@ public sealed partial class OptionsForm : Form {
         }
     }
 
-    void Tab2_Selected(object sender, TabControlEventArgs e) {
+    void ViewTabs_Selected(object sender, TabControlEventArgs e) {
         if (e.TabPageIndex == 1) {
             TreeNode node = nodeTree.SelectedNode;
             if (node == null) {

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 public sealed class TreeEditor : PictureBox
 {
 	bool _isDrag;
-	bool drawFromTopLeftPosition;
+	bool drawWholeTree;
 	bool _dragArmed;
 	Point _worldCenterBeforeMove;
 	Point _drawVelocity;
@@ -19,10 +19,10 @@ public sealed class TreeEditor : PictureBox
 	int _extendsBottom;
 	bool mouseIsDown;
 	LaunchTile _selectedOne;
-	LaunchTile _oldRightClickedTreeNode;
+	LaunchTile _rightClickedTile;
 	int _drawProgress;
 	LaunchTile _root;
-	LaunchTile _myHighlightedOne;
+	LaunchTile _hoveredTarget;
 	TileController _controller;
 	ContextMenuStrip _rightClickMenu;
 	IContainer components;
@@ -34,7 +34,7 @@ public sealed class TreeEditor : PictureBox
 	Point _worldCentre = new Point(104, 104);
 	Point _visibleCentre = new Point(0, 0);
 	Point _manualDragOffset = new Point(0, 0);
-	Size ourShenanigans = new Size(0, 0);
+	Size _edgeScroll = new Size(0, 0);
 	
 	public TreeEditor()
 	{
@@ -53,7 +53,7 @@ public sealed class TreeEditor : PictureBox
 	ToolStripMenuItem _iconMenuItem;
 	ToolStripSeparator _toolStripSeparator1;
 	ToolStripMenuItem _deleteMenuItem;
-	ItemActionHandler _existingEditFunction;
+	ItemActionHandler _nodeSelectedHandler;
 	ToolStripSeparator _toolStripSeparator3;
 	ToolStripMenuItem _showInFolderMenuItem;
 	ToolStripMenuItem _homeMenuItem;
@@ -62,22 +62,22 @@ public sealed class TreeEditor : PictureBox
 	#endregion
 	
 	static Point arrowOffset = new Point(10,10);
-	public void SetProject(OptionsForm form)
+	public void SetOptionsForm(OptionsForm form)
 	{
 		_optionsForm = form;
 	}
-	public OptionsForm GetProject()
+	public OptionsForm GetOptionsForm()
 	{
 		return _optionsForm;
 	}
 	
 	public void SetNodeSelectedHandler(ItemActionHandler handler)
 	{
-		_existingEditFunction = handler;
+		_nodeSelectedHandler = handler;
 	}
 	public void ClearNodeSelectedHandler(ItemActionHandler handler)
 	{
-		_existingEditFunction = null;
+		_nodeSelectedHandler = null;
 	}
 	
 	void DrawPosition()
@@ -100,8 +100,8 @@ public sealed class TreeEditor : PictureBox
 		else
 		{
 			// While drag-mode drawing is on, the velocity is kept after the 10 ticks, so
-			// SwapPositions and SwapSkeletonTreeNodeContents can add their own pan to it.
-			if (!drawFromTopLeftPosition)
+			// SwapPositions and SwapWithEmptySlot can add their own pan to it.
+			if (!drawWholeTree)
 			{
 				_drawVelocity = new Point(0,0);
 				_drawProgress = 0;
@@ -109,7 +109,7 @@ public sealed class TreeEditor : PictureBox
 			_drawTimer.Stop();
 		}
 		
-		if (drawFromTopLeftPosition)
+		if (drawWholeTree)
 		{
 			// Drag-mode drawing ends only when every tile has finished fading and no drag is in
 			// progress. Until then OnPaint draws the whole tree and not just the visible path.
@@ -120,7 +120,7 @@ public sealed class TreeEditor : PictureBox
 			}
 			if (drawnCompletely && !_isDrag)
 			{
-				drawFromTopLeftPosition = false;
+				drawWholeTree = false;
 			}
 		}
 		else
@@ -175,10 +175,10 @@ public sealed class TreeEditor : PictureBox
 	}
 	
 	/// <summary>
-	/// theTurningCode lists slot indices from the root. Every tile except the last parent is
+	/// path lists slot indices from the root. Every tile except the last parent is
 	/// dimmed. If the path ends on an empty slot, the root is selected instead.
 	/// </summary>
-	public void SelectPath(List<int> theTurningCode)
+	public void SelectPath(List<int> path)
 	{
 		foreach(LaunchTile node in _drawnNodesList)
 		{
@@ -186,28 +186,28 @@ public sealed class TreeEditor : PictureBox
 		}
 		_drawnNodesList.Clear();
 		
-		LaunchTile theTurning = _root;
+		LaunchTile tile = _root;
 		
-		int deepCounter = 0;
-		foreach(int direction in theTurningCode)
+		int depth = 0;
+		foreach(int direction in path)
 		{
-			if (deepCounter < theTurningCode.Count - 1)
+			if (depth < path.Count - 1)
 			{
-				theTurning.SetDimmed();
+				tile.SetDimmed();
 			}
-			_drawnNodesList.Add(theTurning);
-			theTurning = theTurning.Children[direction];
-			deepCounter++;
+			_drawnNodesList.Add(tile);
+			tile = tile.Children[direction];
+			depth++;
 		}
 		
-		if (theTurning == null)
+		if (tile == null)
 		{
 			_selectedOne = _root;
 		}
 		else
 		{
-			_selectedOne = theTurning;
-			_drawnNodesList.Add(theTurning);
+			_selectedOne = tile;
+			_drawnNodesList.Add(tile);
 		}
 		
 		foreach (LaunchTile node in _selectedOne.Children)
@@ -227,10 +227,10 @@ public sealed class TreeEditor : PictureBox
 	/// <summary>
 	/// Rebuilds _allNodesList from the root in depth-first order.
 	/// </summary>
-	void BringTreeUpToDrawnTop()
+	void RebuildAllNodesList()
 	{
 		_allNodesList.Clear();
-		CheckForRemove(_root);
+		AddToAllNodesList(_root);
 	}
 	
 	/// <summary>
@@ -361,14 +361,14 @@ public sealed class TreeEditor : PictureBox
 		}
 	}
 	
-	void CheckForRemove(LaunchTile sub)
+	void AddToAllNodesList(LaunchTile sub)
 	{
 		_allNodesList.Add(sub);
 		foreach (LaunchTile node in sub.Children)
 		{
 			if (node != null)
 			{
-				CheckForRemove(node);
+				AddToAllNodesList(node);
 			}
 		}
 	}
@@ -381,7 +381,7 @@ public sealed class TreeEditor : PictureBox
 		currentGraphic.DrawImage(ImageResources.GetBitmap26(), 1,1, 266,266);
 		
 		currentGraphic.SmoothingMode = SmoothingMode.AntiAlias;
-		if (drawFromTopLeftPosition)
+		if (drawWholeTree)
 		{
 			for (int i = _allNodesList.Count - 1 ; i >= 0 ; i--)
 			{
@@ -423,17 +423,17 @@ public sealed class TreeEditor : PictureBox
 		{
 			if (node.TryDrop(drgevent, mousePosition))
 			{
-				BringTreeUpToDrawnTop();
-				ArrowsOut(node);
+				RebuildAllNodesList();
+				MoveSelectionTo(node);
 				_optionsForm.AssignNodeData(node.Node);
 				break;
 			}
 		}
 	}
 	
-	void ArrowsOut(LaunchTile node)
+	void MoveSelectionTo(LaunchTile node)
 	{
-		ArrowsOut(node, arrowOffset);
+		MoveSelectionTo(node, arrowOffset);
 	}
 	
 	/// <summary>
@@ -441,7 +441,7 @@ public sealed class TreeEditor : PictureBox
 	/// navigation then stops early because the node is already centred, already selected, or
 	/// hidden.
 	/// </summary>
-	void ArrowsOut(LaunchTile node, Point asFromPosition)
+	void MoveSelectionTo(LaunchTile node, Point pressPoint)
 	{
 		if (node == null || node.Icon == null)
 		{
@@ -450,11 +450,11 @@ public sealed class TreeEditor : PictureBox
 		
 		_dragArmed = true;
 		
-		ourLittleDragOffset = asFromPosition;
-		ourShenanigans.Width = 0;
-		ourShenanigans.Height = 0;
+		_pressPoint = pressPoint;
+		_edgeScroll.Width = 0;
+		_edgeScroll.Height = 0;
 		
-		_manualDragOffset = new Point(_selectedOne.Left - asFromPosition.X, _selectedOne.Top - asFromPosition.Y);
+		_manualDragOffset = new Point(_selectedOne.Left - pressPoint.X, _selectedOne.Top - pressPoint.Y);
 		
 		if (node.Left == _visibleCentre.X && node.Top == _visibleCentre.Y)
 		{
@@ -468,9 +468,9 @@ public sealed class TreeEditor : PictureBox
 		{
 			return;
 		}
-		if (_existingEditFunction != null)
+		if (_nodeSelectedHandler != null)
 		{
-			_existingEditFunction(node);
+			_nodeSelectedHandler(node);
 		}
 		
 		_drawnNodesList.Clear();
@@ -603,7 +603,7 @@ public sealed class TreeEditor : PictureBox
 		DrawPosition();
 	}
 	
-	Point ourLittleDragOffset = new Point(0, 0);
+	Point _pressPoint = new Point(0, 0);
 	
 	protected override void OnMouseDown(MouseEventArgs e)
 	{
@@ -618,7 +618,7 @@ public sealed class TreeEditor : PictureBox
 		// This matches the 16 pixel home icon that OnPaint draws in the top right corner.
 		if (this.Width - 18 <= e.X && e.X <= this.Width - 2 && 2 <= e.Y && e.Y <= 18)
 		{
-			ArrowsOut(_root);
+			MoveSelectionTo(_root);
 			return;
 		}
 		
@@ -644,7 +644,7 @@ public sealed class TreeEditor : PictureBox
 			{
 				if (node.Icon != null && node.IsVisible())
 				{
-					ArrowsOut(node, e.Location);
+					MoveSelectionTo(node, e.Location);
 					mouseIsDown = true;
 					break;
 				}
@@ -669,44 +669,44 @@ public sealed class TreeEditor : PictureBox
 			if (_selectedOne.Children[1] != null)
 			{
 				nextNode = _selectedOne.Children[1];
-				ArrowsOut(nextNode);
+				MoveSelectionTo(nextNode);
 			}
 			else
 			{
-				ArrowsOut(_selectedOne.Parent);
+				MoveSelectionTo(_selectedOne.Parent);
 			}
 			break;
 		case Keys.Up:
 			if (_selectedOne.Children[0] != null)
 			{
 				nextNode = _selectedOne.Children[0];
-				ArrowsOut(nextNode);
+				MoveSelectionTo(nextNode);
 			}
 			else
 			{
-				ArrowsOut(_selectedOne.Parent);
+				MoveSelectionTo(_selectedOne.Parent);
 			}
 			break;
 		case Keys.Right:
 			if (_selectedOne.Children[3] != null)
 			{
 				nextNode = _selectedOne.Children[3];
-				ArrowsOut(nextNode);
+				MoveSelectionTo(nextNode);
 			}
 			else
 			{
-				ArrowsOut(_selectedOne.Parent);
+				MoveSelectionTo(_selectedOne.Parent);
 			}
 			break;
 		case Keys.Down:
 			if (_selectedOne.Children[2] != null)
 			{
 				nextNode = _selectedOne.Children[2];
-				ArrowsOut(nextNode);
+				MoveSelectionTo(nextNode);
 			}
 			else
 			{
-				ArrowsOut(_selectedOne.Parent);
+				MoveSelectionTo(_selectedOne.Parent);
 			}
 			break;
 		case Keys.Delete:
@@ -717,7 +717,7 @@ public sealed class TreeEditor : PictureBox
 			DeleteNodeAndTree(_selectedOne);
 			break;
 		case Keys.H:
-			ArrowsOut(_root);
+			MoveSelectionTo(_root);
 			break;
 		}
 	}
@@ -739,11 +739,11 @@ public sealed class TreeEditor : PictureBox
 		return base.IsInputKey(keyData);
 	}
 	
-	int Draw1ToLeft(LaunchTile one, LaunchTile two)
+	int CompareDisplayState(LaunchTile one, LaunchTile two)
 	{
 		return one.GetDisplayState() - two.GetDisplayState();
 	}
-	int Draw1ToRight(LaunchTile one, LaunchTile two)
+	int CompareDisplayStateReversed(LaunchTile one, LaunchTile two)
 	{
 		return two.GetDisplayState() - one.GetDisplayState();
 	}
@@ -797,36 +797,36 @@ public sealed class TreeEditor : PictureBox
 		}
 		
 		// Near an edge, within 10 pixels, the view scrolls 10 pixels toward the tree's extents.
-		// _manualDragOffset and ourShenanigans are moved by the same amount, so the dragged tile
+		// _manualDragOffset and _edgeScroll are moved by the same amount, so the dragged tile
 		// stays under the pointer and the later pan can undo the scroll.
 		if (e.X < 10 && -_worldCentre.X > _extendsLeft)
 		{
 			_worldCentre.X += 10;
 			_manualDragOffset.X -= 10;
-			ourShenanigans.Width += 10;
+			_edgeScroll.Width += 10;
 		}
 		else if (e.X > Width - 10 && Width - _worldCentre.X - 10 < _extendsRight)
 		{
 			_worldCentre.X -= 10;
 			_manualDragOffset.X += 10;
-			ourShenanigans.Width -= 10;
+			_edgeScroll.Width -= 10;
 		}
 		
 		if (e.Y < 10 && -_worldCentre.Y > _extendsTop)
 		{
 			_worldCentre.Y += 10;
 			_manualDragOffset.Y -= 10;
-			ourShenanigans.Height += 10;
+			_edgeScroll.Height += 10;
 		}
 		else if (e.Y > Height - 10 && Height - _worldCentre.Y - 10 < _extendsBottom)
 		{
 			_worldCentre.Y -= 10;
 			_manualDragOffset.Y += 10;
-			ourShenanigans.Height -= 10;
+			_edgeScroll.Height -= 10;
 		}
 		
-		int dragX = e.X - ourLittleDragOffset.X;
-		int dragY = e.Y - ourLittleDragOffset.Y;
+		int dragX = e.X - _pressPoint.X;
+		int dragY = e.Y - _pressPoint.Y;
 		
 		// 256 is 16 squared. A drag begins only after the pointer has moved more than 16 pixels
 		// from the press point.
@@ -865,7 +865,7 @@ public sealed class TreeEditor : PictureBox
 			// Tiles are sorted by display state, then the dragged tile is moved to index 0.
 			// OnPaint draws in reverse order, so the dragged tile is painted last and appears on
 			// top.
-			_allNodesList.Sort(Draw1ToLeft);
+			_allNodesList.Sort(CompareDisplayState);
 			_allNodesList.Remove(_selectedOne);
 			_allNodesList.Insert(0, _selectedOne);
 			ResetTreeExtensions();
@@ -875,7 +875,7 @@ public sealed class TreeEditor : PictureBox
 		if (_isDrag || dragX * dragX + dragY * dragY > 256)
 		{
 			_isDrag = true;
-			drawFromTopLeftPosition = true;
+			drawWholeTree = true;
 			
 			// _manualDragOffset is the tile position minus the press point. Adding it keeps the
 			// grab point fixed under the cursor.
@@ -895,25 +895,25 @@ public sealed class TreeEditor : PictureBox
 				if (x < e.X && e.X < x + 46 && y < e.Y && e.Y < y + 46
 				    && node != _selectedOne  && node.Parent != _selectedOne)
 				{
-					LaunchTile newBoss = node.Parent;
+					LaunchTile ancestor = node.Parent;
 					bool isChild = false;
-					while (newBoss != null)
+					while (ancestor != null)
 					{
-						if (newBoss == _selectedOne)
+						if (ancestor == _selectedOne)
 						{
 							isChild = true;
 							break;
 						}
-						newBoss = newBoss.Parent;
+						ancestor = ancestor.Parent;
 					}
 					
 					if (!isChild)
 					{
 						if (node.Icon != null)
 						{
-							if (_myHighlightedOne != null)
+							if (_hoveredTarget != null)
 							{
-								foreach (LaunchTile sub in _myHighlightedOne.Children)
+								foreach (LaunchTile sub in _hoveredTarget.Children)
 								{
 									if (sub != null && sub.Icon == null)
 									{
@@ -922,7 +922,7 @@ public sealed class TreeEditor : PictureBox
 								}
 							}
 							// Makes our guys borders glow.
-							_myHighlightedOne = node;
+							_hoveredTarget = node;
 							foreach (LaunchTile sub in node.Children)
 							{
 								if (sub != null)
@@ -970,16 +970,16 @@ public sealed class TreeEditor : PictureBox
 			int y = _worldCentre.Y + node.Top;
 			if (x < e.X && e.X < x + 46 && y < e.Y && e.Y < y + 46)
 			{
-				LaunchTile newBoss = node.Parent;
+				LaunchTile ancestor = node.Parent;
 				bool isChild = false;
-				while (newBoss != null)
+				while (ancestor != null)
 				{
-					if (newBoss.Parent == _selectedOne)
+					if (ancestor.Parent == _selectedOne)
 					{
 						isChild = true;
 						break;
 					}
-					newBoss = newBoss.Parent;
+					ancestor = ancestor.Parent;
 				}
 				// && binds tighter than ||. Any tile with an icon is therefore a target; an empty
 				// slot qualifies only when it passes the child and parent tests.
@@ -995,7 +995,7 @@ public sealed class TreeEditor : PictureBox
 					}
 					if (node.IsVisible() && node.IsFadeDone())
 					{
-						SwapSkeletonTreeNodeContents(node, _selectedOne);
+						SwapWithEmptySlot(node, _selectedOne);
 						hasNewLocation = true;
 						break;
 					}
@@ -1074,7 +1074,7 @@ public sealed class TreeEditor : PictureBox
 			_drawnNodesList.Add(_selectedOne);
 		}
 		
-		_drawnNodesList.Sort(Draw1ToLeft);
+		_drawnNodesList.Sort(CompareDisplayState);
 		
 		DrawPosition();
 	}
@@ -1091,10 +1091,10 @@ public sealed class TreeEditor : PictureBox
 		
 		ours.SaveAnchor();
 		theirs.SaveAnchor();
-		// ourShenanigans holds the edge scrolling done during the drag. It is taken away here so
+		// _edgeScroll holds the edge scrolling done during the drag. It is taken away here so
 		// the pan lands on the new tile and does not count the scroll twice.
-		_drawVelocity.X += (_visibleCentre.X - ours.Left - ourShenanigans.Width) / 10;
-		_drawVelocity.Y += (_visibleCentre.Y - ours.Top - ourShenanigans.Height) / 10;
+		_drawVelocity.X += (_visibleCentre.X - ours.Left - _edgeScroll.Width) / 10;
+		_drawVelocity.Y += (_visibleCentre.Y - ours.Top - _edgeScroll.Height) / 10;
 		_visibleCentre.X = ours.Left;
 		_visibleCentre.Y = ours.Top;
 		_selectedOne = ours;
@@ -1102,14 +1102,14 @@ public sealed class TreeEditor : PictureBox
 		DrawPosition();
 	}
 	
-	void SwapSkeletonTreeNodeContents(LaunchTile ours, LaunchTile theirs)
+	void SwapWithEmptySlot(LaunchTile ours, LaunchTile theirs)
 	{
 		
-		LaunchTile generalBoss1 = theirs.Parent;
-		int tag1 = theirs.Slot;
+		LaunchTile theirsOldParent = theirs.Parent;
+		int theirsOldSlot = theirs.Slot;
 		
 		// Both the tile tree and the TileNode tree are relinked. theirs.Parent and Slot are read
-		// before they are overwritten, and the old parent of theirs is kept in generalBoss1.
+		// before they are overwritten, and the old parent of theirs is kept in theirsOldParent.
 		ours.Parent.Children[ours.Slot] = theirs;
 		if (ours.Node != null)
 		{
@@ -1126,8 +1126,8 @@ public sealed class TreeEditor : PictureBox
 		theirs.Parent = ours.Parent;
 		theirs.Slot = ours.Slot;
 		
-		ours.Parent = generalBoss1;
-		ours.Slot = tag1;
+		ours.Parent = theirsOldParent;
+		ours.Slot = theirsOldSlot;
 		
 		theirs.Left = ours.Left;
 		theirs.Top = ours.Top;
@@ -1140,19 +1140,19 @@ public sealed class TreeEditor : PictureBox
 		int xOurOffset = theirs.Left - ours.Left;
 		int yOurOffset = theirs.Top - ours.Top;
 		
-		UpdateSubsForNewParent(ours, -xOurOffset, -yOurOffset);
-		UpdateSubsForNewParent(theirs, xOurOffset, yOurOffset);
+		OffsetChildren(ours, -xOurOffset, -yOurOffset);
+		OffsetChildren(theirs, xOurOffset, yOurOffset);
 		
 		// After the move, a branch may have a child sitting in the slot that faces back toward its
-		// parent. MoveNewRootToTop moves that child into a free slot and shifts its subtree with
-		// it.
-		MoveNewRootToTop(ours);
-		MoveNewRootToTop(theirs);
+		// parent. MoveFacingChildToFreeSlot moves that child into a free slot and shifts its
+		// subtree with it.
+		MoveFacingChildToFreeSlot(ours);
+		MoveFacingChildToFreeSlot(theirs);
 		
 		ResetTreeExtensions();
 		
-		_drawVelocity.X += (_visibleCentre.X - theirs.Left - ourShenanigans.Width) / 10;
-		_drawVelocity.Y += (_visibleCentre.Y - theirs.Top - ourShenanigans.Height) / 10;
+		_drawVelocity.X += (_visibleCentre.X - theirs.Left - _edgeScroll.Width) / 10;
+		_drawVelocity.Y += (_visibleCentre.Y - theirs.Top - _edgeScroll.Height) / 10;
 		_visibleCentre.X = theirs.Left;
 		_visibleCentre.Y = theirs.Top;
 		
@@ -1164,7 +1164,7 @@ public sealed class TreeEditor : PictureBox
 	/// four slots are empty. Otherwise j is the first empty slot, and if j is not i, the child
 	/// moves from i to j, together with its TileNode, and the method repeats down that branch.
 	/// </summary>
-	void MoveNewRootToTop(LaunchTile root)
+	void MoveFacingChildToFreeSlot(LaunchTile root)
 	{
 		int i = (int)OptionsStore.corners[root.Slot];
 		if (root.Children[i] == null)
@@ -1225,21 +1225,21 @@ public sealed class TreeEditor : PictureBox
 			oldX -= root.Children[j].Left;
 			oldY -= root.Children[j].Top;
 			
-			UpdateSubsForNewParent(root.Children[j], -oldX, -oldY);
-			MoveNewRootToTop(root.Children[j]);
+			OffsetChildren(root.Children[j], -oldX, -oldY);
+			MoveFacingChildToFreeSlot(root.Children[j]);
 		}
 	}
 	
-	void UpdateSubsForNewParent(LaunchTile root, int xgetoffset, int ygetoffset)
+	void OffsetChildren(LaunchTile root, int xOffset, int yOffset)
 	{
 		foreach(LaunchTile node in root.Children)
 		{
 			if (node != null)
 			{
-				node.Left += xgetoffset;
-				node.Top += ygetoffset;
+				node.Left += xOffset;
+				node.Top += yOffset;
 				node.SaveAnchor();
-				UpdateSubsForNewParent(node, xgetoffset, ygetoffset);
+				OffsetChildren(node, xOffset, yOffset);
 			}
 		}
 	}
@@ -1332,7 +1332,7 @@ public sealed class TreeEditor : PictureBox
 			_deleteMenuItem.Enabled = true;
 			_showInFolderMenuItem.Enabled = true;
 		}
-		_oldRightClickedTreeNode = foundClickedNode;
+		_rightClickedTile = foundClickedNode;
 		_rightClickMenu.Show(this, where);
 	}
 	
@@ -1386,7 +1386,7 @@ public sealed class TreeEditor : PictureBox
 		// homeMenuItem
 		// 
 		this._homeMenuItem.Image = ImageResources.GetBitmap25();
-		this._homeMenuItem.Name = "ShowInFolder";
+		this._homeMenuItem.Name = "Home";
 		this._homeMenuItem.Size = new System.Drawing.Size(286, 22);
 		this._homeMenuItem.Text = "Show in File Explorer";
 		this._homeMenuItem.Click += new System.EventHandler(this.GoHomeMenuEvent);
@@ -1402,7 +1402,7 @@ public sealed class TreeEditor : PictureBox
 		this._editMenuItem.Name = "Edit";
 		this._editMenuItem.Size = new System.Drawing.Size(286, 22);
 		this._editMenuItem.Text = "Edit...";
-		this._editMenuItem.Click += new EventHandler(this.AddIconEvent);
+		this._editMenuItem.Click += new EventHandler(this.AddFileEvent);
 		// 
 		// iconMenuItem
 		// 
@@ -1434,7 +1434,7 @@ public sealed class TreeEditor : PictureBox
 		// showInFolderMenuItem
 		// 
 		this._showInFolderMenuItem.Image = ImageResources.GetBitmap11();
-		this._showInFolderMenuItem.Name = "ChangeModFolder";
+		this._showInFolderMenuItem.Name = "ShowInFolder";
 		this._showInFolderMenuItem.Size = new System.Drawing.Size(286, 22);
 		this._showInFolderMenuItem.Text = "Change Output Folder...";
 		this._showInFolderMenuItem.Click += new System.EventHandler(this.ShowInFolderMenuEvent);
@@ -1448,23 +1448,23 @@ public sealed class TreeEditor : PictureBox
 	/// Picking a file fills an empty slot, which creates its child slots, or replaces the icon. If
 	/// the selected tile was changed, it only repaints.
 	/// </summary>
-	private void AddIconEvent(object sender, System.EventArgs e)
+	private void AddFileEvent(object sender, System.EventArgs e)
 	{
-		_optionsForm.SelectNodeFor(_oldRightClickedTreeNode.Node);
+		_optionsForm.SelectNodeFor(_rightClickedTile.Node);
 		string filePath = _optionsForm.PickFile();
 		if (filePath != null)
 		{
 			// No picture, add.
-			if (_oldRightClickedTreeNode.Icon == null)
+			if (_rightClickedTile.Icon == null)
 			{
-				_oldRightClickedTreeNode.PopulateChildren(filePath);
-				BringTreeUpToDrawnTop();
+				_rightClickedTile.PopulateChildren(filePath);
+				RebuildAllNodesList();
 			}
 			else
 			{
 				// Image, change.
-				_oldRightClickedTreeNode.AssignIcon(filePath);
-				if (_oldRightClickedTreeNode == _selectedOne)
+				_rightClickedTile.AssignIcon(filePath);
+				if (_rightClickedTile == _selectedOne)
 				{
 					Invalidate();
 					return;
@@ -1472,10 +1472,10 @@ public sealed class TreeEditor : PictureBox
 			}
 			ResetTreeExtensions();
 			
-			ArrowsOut(_oldRightClickedTreeNode);
-			// Child slots not yet listed are added after ArrowsOut so that drag-mode drawing
+			MoveSelectionTo(_rightClickedTile);
+			// Child slots not yet listed are added after MoveSelectionTo so that drag-mode drawing
 			// includes them.
-			foreach (LaunchTile node in _oldRightClickedTreeNode.Children)
+			foreach (LaunchTile node in _rightClickedTile.Children)
 			{
 				if (node != null && !_allNodesList.Contains(node))
 				{
@@ -1487,19 +1487,19 @@ public sealed class TreeEditor : PictureBox
 	
 	private void AddFolderEvent(object sender, System.EventArgs e)
 	{
-		_optionsForm.SelectNodeFor(_oldRightClickedTreeNode.Node);
+		_optionsForm.SelectNodeFor(_rightClickedTile.Node);
 		string folderPath = _optionsForm.PickFolder();
 		if (folderPath != null)
 		{
-			if (_oldRightClickedTreeNode.Icon == null)
+			if (_rightClickedTile.Icon == null)
 			{
-				_oldRightClickedTreeNode.PopulateChildren(folderPath);
-				BringTreeUpToDrawnTop();
+				_rightClickedTile.PopulateChildren(folderPath);
+				RebuildAllNodesList();
 			}
 			else
 			{
-				_oldRightClickedTreeNode.AssignIcon(folderPath);
-				if (_oldRightClickedTreeNode == _selectedOne)
+				_rightClickedTile.AssignIcon(folderPath);
+				if (_rightClickedTile == _selectedOne)
 				{
 					Invalidate();
 					return;
@@ -1507,8 +1507,8 @@ public sealed class TreeEditor : PictureBox
 			}
 			ResetTreeExtensions();
 			
-			ArrowsOut(_oldRightClickedTreeNode);
-			foreach (LaunchTile node in _oldRightClickedTreeNode.Children)
+			MoveSelectionTo(_rightClickedTile);
+			foreach (LaunchTile node in _rightClickedTile.Children)
 			{
 				if (node != null && !_allNodesList.Contains(node))
 				{
@@ -1520,7 +1520,7 @@ public sealed class TreeEditor : PictureBox
 	
 	private void DeleteNodeAndTreeMenuCode(object sender, System.EventArgs e)
 	{
-		DeleteNodeAndTree(_oldRightClickedTreeNode);
+		DeleteNodeAndTree(_rightClickedTile);
 	}
 	
 	public void DeleteSelected()
@@ -1544,8 +1544,8 @@ public sealed class TreeEditor : PictureBox
 		{
 			updateMe.Children[updateElement].Release();
 			ResetTreeExtensions();
-			BringTreeUpToDrawnTop();
-			ArrowsOut(updateMe);
+			RebuildAllNodesList();
+			MoveSelectionTo(updateMe);
 			Invalidate();
 		}
 	}
@@ -1554,12 +1554,12 @@ public sealed class TreeEditor : PictureBox
 	{
 		// Opens the folder that holds the tile's icon path.
 		System.Diagnostics.Process.Start(
-			Path.GetDirectoryName(_oldRightClickedTreeNode.Node.IconPath));
+			Path.GetDirectoryName(_rightClickedTile.Node.IconPath));
 	}
 	
 	private void GoHomeMenuEvent(object sender, System.EventArgs e)
 	{
-		ArrowsOut(_root);
+		MoveSelectionTo(_root);
 	}
 	
 	private sealed class NodeIndexMap : Dictionary<LaunchTile, int>

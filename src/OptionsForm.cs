@@ -956,10 +956,9 @@ public sealed partial class OptionsForm : Form {
         using (Graphics graphics = Graphics.FromImage(icon)) {
             Bitmap arrow = (Bitmap)ImageResources.GetBitmap4().Clone();
 
-            Corner corner = direction;
             // The arrow image is used unrotated for Right and for any other value outside the
             // three cases.
-            switch (corner) {
+            switch (direction) {
                 case Corner.Top: {
                         arrow.RotateFlip(RotateFlipType.Rotate270FlipNone);
 
@@ -1168,7 +1167,7 @@ public sealed partial class OptionsForm : Form {
         data.KeyMap.Clear();
         foreach (ListViewItem item in keyList.Items) {
             if (item.Text != "Edit") {
-                ((TileNode)node.Tag).KeyMap[item.Index == 0 ? Keys.Return : AppHost.Manager.ParseKey(item.Text)] = item.SubItems[1].Text;
+                data.KeyMap[item.Index == 0 ? Keys.Return : AppHost.Manager.ParseKey(item.Text)] = item.SubItems[1].Text;
             }
         }
 
@@ -1267,7 +1266,7 @@ public sealed partial class OptionsForm : Form {
 
         foreach (ListViewItem item in keyList.Items) {
             if (item.Text != "Edit") {
-                ((TileNode)node.Tag).KeyMap[item.Index == 0 ? Keys.Return : AppHost.Manager.ParseKey(item.Text)] = item.SubItems[1].Text;
+                data.KeyMap[item.Index == 0 ? Keys.Return : AppHost.Manager.ParseKey(item.Text)] = item.SubItems[1].Text;
             }
         }
 

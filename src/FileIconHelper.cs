@@ -28,10 +28,10 @@ public sealed class FileIconHelper
         ShellFileInfo shfilesinfo = new ShellFileInfo();
         // The struct size is passed so the shell knows how much of ShellFileInfo it may fill;
         // SHGFI_ICON asks it to put an icon handle into IconHandle.
-        IntPtr himl = SHGetFileInfo(path, 0, ref shfilesinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shfilesinfo), SHGFI_ICON | SHGFI_LARGEICON);
+        IntPtr result = SHGetFileInfo(path, 0, ref shfilesinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shfilesinfo), SHGFI_ICON | SHGFI_LARGEICON);
         // A zero return means the lookup failed and IconHandle holds nothing usable, so null is
         // returned instead.
-        if (himl != IntPtr.Zero)
+        if (result != IntPtr.Zero)
         {
             // The shell's icon handle is the caller's to destroy, so a copy is returned.
             Icon icon = (Icon)System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle).Clone();
@@ -48,8 +48,8 @@ public sealed class FileIconHelper
     public static Icon GetSmallFileIcon(string path)
     {
         ShellFileInfo shfilesinfo = new ShellFileInfo();
-        IntPtr himl = SHGetFileInfo(path, 0, ref shfilesinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shfilesinfo), SHGFI_ICON | SHGFI_SMALLICON);
-        if (himl != IntPtr.Zero)
+        IntPtr result = SHGetFileInfo(path, 0, ref shfilesinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shfilesinfo), SHGFI_ICON | SHGFI_SMALLICON);
+        if (result != IntPtr.Zero)
         {
             // The shell's icon handle is the caller's to destroy, so a copy is returned.
             Icon icon = (Icon)System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle).Clone();

@@ -160,23 +160,23 @@ public sealed class KeyMap
 	{
 		// Element names must match those read in LoadFromXml. Bools are written as True/False and
 		// the key by its enum name.
-		XmlElement xmlElement = xmlFile.CreateElement("WindowsShortcutSettings");
-		XmlElement xmlElement2 = xmlFile.CreateElement("Index");
-		xmlElement2.InnerText = this.mode.ToString();
-		xmlElement.AppendChild(xmlElement2);
-		xmlElement2 = xmlFile.CreateElement("RequireCtrl");
-		xmlElement2.InnerText = this.requiresControl.ToString();
-		xmlElement.AppendChild(xmlElement2);
-		xmlElement2 = xmlFile.CreateElement("RequireShift");
-		xmlElement2.InnerText = this.requiresShift.ToString();
-		xmlElement.AppendChild(xmlElement2);
-		xmlElement2 = xmlFile.CreateElement("RequireAlt");
-		xmlElement2.InnerText = this.requiresAlt.ToString();
-		xmlElement.AppendChild(xmlElement2);
-		xmlElement2 = xmlFile.CreateElement("Key");
-		xmlElement2.InnerText = this.key.ToString();
-		xmlElement.AppendChild(xmlElement2);
-		parent.AppendChild(xmlElement);
+		XmlElement settings = xmlFile.CreateElement("WindowsShortcutSettings");
+		XmlElement child = xmlFile.CreateElement("Index");
+		child.InnerText = this.mode.ToString();
+		settings.AppendChild(child);
+		child = xmlFile.CreateElement("RequireCtrl");
+		child.InnerText = this.requiresControl.ToString();
+		settings.AppendChild(child);
+		child = xmlFile.CreateElement("RequireShift");
+		child.InnerText = this.requiresShift.ToString();
+		settings.AppendChild(child);
+		child = xmlFile.CreateElement("RequireAlt");
+		child.InnerText = this.requiresAlt.ToString();
+		settings.AppendChild(child);
+		child = xmlFile.CreateElement("Key");
+		child.InnerText = this.key.ToString();
+		settings.AppendChild(child);
+		parent.AppendChild(settings);
 	}
 
 	public void LoadFromXml(XmlNode node)

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Xunit;
 
 /// <summary>
-/// The hotkey jobs: the hook seeing the display's keys, and AppHost's chord handling walking the
+/// The hotkey: the hook seeing the display's keys, and AppHost's chord handling walking the
 /// tiles and launching.
 /// </summary>
 public class OverlayTests

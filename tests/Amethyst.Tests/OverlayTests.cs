@@ -106,7 +106,7 @@ public class OverlayTests
             Assert.Equal("Amethyst: Amethyst Alpha Beta", Shown(controller));
             Release(test.Host, Keys.Down);
 
-            // Releasing a chord key ends the selection (topmost is on).
+            // Releasing a chord key ends the selection (closeOnRelease is on).
             Release(test.Host, Keys.K);
             Assert.Equal("Amethyst: ", Shown(controller));
 

@@ -23,6 +23,16 @@ public sealed class FileIconHelper
     [DllImport("user32.dll")]
     static extern bool DestroyIcon(IntPtr hIcon);
 
+    /// <summary>
+    /// The shell's icon handle is the caller's to destroy, so a copy is returned.
+    /// </summary>
+    static Icon TakeIcon(IntPtr handle)
+    {
+        Icon icon = (Icon)System.Drawing.Icon.FromHandle(handle).Clone();
+        DestroyIcon(handle);
+        return icon;
+    }
+
     public static Icon GetFileIcon(string path)
     {
         ShellFileInfo shfilesinfo = new ShellFileInfo();
@@ -33,10 +43,7 @@ public sealed class FileIconHelper
         // returned instead.
         if (result != IntPtr.Zero)
         {
-            // The shell's icon handle is the caller's to destroy, so a copy is returned.
-            Icon icon = (Icon)System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle).Clone();
-            DestroyIcon(shfilesinfo.IconHandle);
-            return icon;
+            return TakeIcon(shfilesinfo.IconHandle);
         }
 
         return null;
@@ -51,10 +58,7 @@ public sealed class FileIconHelper
         IntPtr result = SHGetFileInfo(path, 0, ref shfilesinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shfilesinfo), SHGFI_ICON | SHGFI_SMALLICON);
         if (result != IntPtr.Zero)
         {
-            // The shell's icon handle is the caller's to destroy, so a copy is returned.
-            Icon icon = (Icon)System.Drawing.Icon.FromHandle(shfilesinfo.IconHandle).Clone();
-            DestroyIcon(shfilesinfo.IconHandle);
-            return icon;
+            return TakeIcon(shfilesinfo.IconHandle);
         }
 
         return null;

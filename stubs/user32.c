@@ -22,7 +22,7 @@
  *    SetWindowPos.  Because this library now answers for user32, those four are exported
  *    here too and forwarded at call time (dlopen "libMonoSupportW.so" + dlsym), so they
  *    behave exactly as before.  All other user32 imports in Mono's assemblies are on
- *    Windows-only code paths and were already EntryPointNotFound with the fallback. *
+ *    Windows-only code paths and were already EntryPointNotFound with the fallback.
  * 3. DestroyIcon for FileIconHelper: the icons that the shell32 stand-in hands out are
  *    libgdiplus bitmaps, so destroying one disposes that bitmap.
  */
